@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Timers;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+
+using Android.Views;
+using Android.Widget;
+
+namespace NorraNex.Droid {
+    /// <summary>
+    /// Receives broadcasts from the scan service and passes them on as events; the action decides
+    /// which event fires.
+    /// </summary>
+    [BroadcastReceiver()]
+    public class ScanReceiver : BroadcastReceiver
+    {
+        private static String TEXT_TAG = "text";
+        private static String SCAN2KEY_TAG = "scan2key";
+
+        public event EventHandler<String> scanServiceInfoReceived;
+        public event EventHandler<String> scanDataReceived;
+
+        public override void OnReceive(Context context, Intent i) {
+            Bundle extras = i.Extras;
+            ICollection<string> keys = extras.KeySet();
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+
+            // Each extra is copied as text into a local dictionary that is not used afterwards, so
+            // an extra with a null value throws here.
+            foreach (string key in extras.KeySet()) {
+                dic.Add(key, extras.Get(key).ToString());
+            }
+
+
+            // A missing action makes these comparisons throw, because Equals is called on the
+            // action itself.
+            if (i.Action.Equals(UnitechScanner.RECEIVE_DATA)) {
+                String str = i.GetStringExtra(TEXT_TAG);
+                String action = i.GetStringExtra("scan");
+                //action 09 : lock scan
+                //action 33 : temperature
+
+                if (scanDataReceived != null) {
+                    // Subscribers get the barcode text, which is null when the broadcast has no
+                    // "text" extra.
+                    scanDataReceived(this, str);
+                }
+            }
+            else if (i.Action.Equals(UnitechScanner.START_SCANSERVICE)) {
+                if (scanServiceInfoReceived != null) {
+                    scanServiceInfoReceived(this, "Service is started");
+                }
+            }
+            else if (i.Action.Equals(UnitechScanner.CLOSE_SCANSERVICE)) {
+                if (scanServiceInfoReceived != null) {
+                    scanServiceInfoReceived(this, "Service is closed");
+                }
+            }
+            else if (i.Action.Equals(UnitechScanner.SCAN2KEY_SETTING)) {
+                // A missing flag is reported as false.
+                bool b = i.GetBooleanExtra(SCAN2KEY_TAG, false);
+                if (scanServiceInfoReceived != null) {
+                    scanServiceInfoReceived(this, "Scan2Key is set to " + b.ToString());
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using NorraNex.Services;
+using SQLite;
+using System;
+using System.IO;
+
+namespace NorraNex.Droid
+{
+    public class SqliteService : ISQLite
+    {
+        const string SQLLiteDBFile = "SQLiteEx.db3";
+        public SQLiteConnection GetConnection()
+        {
+            string dbName = SQLLiteDBFile;
+
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+
+            string path = Path.Combine(folderPath, dbName);
+
+            // File.Create returns an open stream that is not disposed here.
+            if (!File.Exists(path))
+            {
+                // create a write stream
+                File.Create(path);
+
+            }
+
+            // The second argument makes SQLite-net store DateTime values as ticks.
+            var conn = new SQLiteConnection(path, true);
+            // Return the database connection 
+            return conn;
+        }
+    }
+}
