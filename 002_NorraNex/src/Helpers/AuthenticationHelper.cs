@@ -161,7 +161,7 @@ namespace NorraNex.Helpers
                 try
                 {
                     graphClient = new GraphServiceClient(
-                        "https://graph.microsoft.com/v1.0",
+                        Environment.GetEnvironmentVariable("NORRANEX_GRAPH_URL") ?? "https://graph.microsoft.com/v1.0",
                         new DelegateAuthenticationProvider(
                             async (requestMessage) =>
                             {

@@ -4,12 +4,7 @@ using NorraNex.Helpers;
 using NorraNex.Models;
 using NorraNex.Models.DBEntities;
 using NorraNex.Services;
-using NorraNex.Services.Audits;
-using NorraNex.Services.Inventories;
 using NorraNex.Views;
-using Prism.AppModel;
-using Prism.Common;
-using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Essentials;
@@ -101,10 +96,10 @@ namespace NorraNex.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            // A forward navigation, or null parameters, leaves every field at its current value.
-            if (parameters != null && parameters.GetNavigationMode() == NavigationMode.Back)
+            // A back navigation, or null parameters, leaves every field at its current value.
+            if (parameters != null && parameters.GetNavigationMode() == NavigationMode.New)
             {
-                // Only a back navigation is read here; the payload is the same three-part tuple
+                // Only a forward navigation is read here; the payload is the same three-part tuple
                 // that OnNavigatedFrom builds, with the asset in the third item.
                 var payload = parameters.GetValue<Tuple<string, bool, Object>>("Payload");
                 if (payload != null)

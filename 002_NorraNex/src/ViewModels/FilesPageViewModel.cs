@@ -5,15 +5,11 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Windows.Input;
-using Newtonsoft.Json;
 using Prism.Navigation;
 using Prism.Services;
-using NorraNex.Enums;
 using NorraNex.Helpers;
 using NorraNex.Models;
 using NorraNex.Models.Conversion;
-using NorraNex.Models.DBEntities;
-using NorraNex.Models.FileEntities;
 using NorraNex.Services;
 using Xamarin.Forms;
 using ServiceException = Microsoft.Graph.ServiceException;
@@ -111,9 +107,9 @@ namespace NorraNex.ViewModels
                     if (App.GetCurrentPropertyAsBool("IsUseSharedFolder"))
                     {
                         var folderOwner = App.GetCurrentPropertyAsString("SelectedOwner");
-                        OneDriveFolderName = "SageCALVITORInventory - (" + folderOwner + ")";
+                        OneDriveFolderName = App.OneDriveInventoryFolder + " - (" + folderOwner + ")";
 
-                        var sharedFile = await _fileHelper.GetSharedWithMeDriveItemMetadataAsync(folderOwner, "SageCALVITORInventory", "Prepared");
+                        var sharedFile = await _fileHelper.GetSharedWithMeDriveItemMetadataAsync(folderOwner, App.OneDriveInventoryFolder, App.OneDriveInventoryPreparedFolder);
                         if (sharedFile != null)
                         {
                             var fileItems = await _fileHelper.GetSharedWithMeFilesAsync(sharedFile.DriveId, sharedFile.Id);
@@ -148,9 +144,9 @@ namespace NorraNex.ViewModels
                     }
                     else
                     {
-                        OneDriveFolderName = "SageCALVITORInventory";
+                        OneDriveFolderName = App.OneDriveInventoryFolder;
 
-                        var dataFilesFolder = await _fileHelper.GetDriveItemMetadataByPathAsync("SageCALVITORInventory/Prepared");
+                        var dataFilesFolder = await _fileHelper.GetDriveItemMetadataByPathAsync(App.OneDriveInventoryFolder + "/" + App.OneDriveInventoryPreparedFolder);
                         if (dataFilesFolder != null)
                         {
                             var fileItems = await _fileHelper.GetFilesAsync(dataFilesFolder.Id);
@@ -266,191 +262,6 @@ namespace NorraNex.ViewModels
                 LogHelper.LogEvent(CALVITORNamedConstants.ExceptionODService, "OnFileSelectedCommand", serviceEx.Message);
                 return;
             }
-        }
-
-        /// <summary>
-        /// Unknown JSON members are ignored; a deserializer error or a null result both return
-        /// false with invOut null.
-        /// </summary>
-        private bool ImportDataFile(StreamReader sr, out InventoryFileItem invOut)
-        {
-            invOut = null;
-
-            if (sr == null)
-            {
-                return false;
-            }
-
-            JsonSerializer serializer = new JsonSerializer
-            {
-                MissingMemberHandling = MissingMemberHandling.Ignore
-            };
-
-            try
-            {
-                invOut = (InventoryFileItem)serializer.Deserialize(sr, typeof(InventoryFileItem));
-            }
-            catch
-            {
-                return false;
-            }
-
-            if (invOut == null)
-            {
-                return false;
-            }
-            return true;
-        }
-
-        private bool LoadInventoryFromStreamReader(StreamReader sr)
-        {
-            if (!ImportDataFile(sr, out var invItem))
-            {
-                return false;
-            }
-
-            if (invItem == null)
-            {
-                return false;
-            }
-
-            var ainv = new Inventory
-            {
-                FasInventoryId = invItem.TrackingID,
-                Name = invItem.Name,
-                InventoryType = InventoryType.ConvertFileValueToReaderValue(invItem.InventoryType),
-                Status = "Not-begun",
-                CreationDate = invItem.CreationDate,
-                UpdateDate = invItem.UpdateDate,
-                User = invItem.User,
-                UserId = invItem.UserId
-            };
-
-            // Everything below runs in one transaction, so a rejected field list rolls back the
-            // inventory row already saved.
-            App.DAUtil.BeginTransaction();
-
-            // save inventory
-            var invId = App.DAUtil.SaveInventory(ainv);
-            // The returned value is replaced by the key that SaveInventory writes back into ainv.
-            invId = ainv.InventoryId;
-
-            // save fields
-            var arrfield = new List<Field>();
-            var cnt = 0;
-            // clevel counts level fields (levels 1 and 2 only) and cvfield counts asset data slots
-            // (1 to 11); both start at 1 because they are passed to the identifier lookups.
-            var clevel = 1;
-            var cvfield = 1;
-
-            foreach (var fvField in invItem.FieldList)
-            {
-                var afield = new Field
-                {
-                    InventoryId = invId,
-                    FieldName = fvField.FieldName,
-                    DataType = FieldDataType.ConvertFileValueToReaderValue(fvField.FieldType),
-                    HasSelection = fvField.SelectionList != null && fvField.SelectionList.Count > 0 ? true : false,
-                    Mask = Mask.ConvertFileValueToReaderValue(fvField.Mask, FieldDataType.ConvertFileValueToReaderValue(fvField.FieldType)),
-                    Prompt = fvField.FieldName
-                };
-
-                // The first field in the file is always mapped to the asset tag, whatever its name
-                // or flags.
-                if (cnt == 0)
-                {
-                    afield.FieldType = "Tag";
-                    afield.AssetFieldOriginalIdentifier = (int)Asset.GetTagValueOriginalIdentifier();
-                    afield.AssetFieldUpdatedIdentifier = (int)Asset.GetTagValueUpdatedIdentifier();
-                    afield.AssetFieldOriginalName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldOriginalIdentifier);
-                    afield.AssetFieldUpdatedName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldUpdatedIdentifier);
-                }
-                else if (fvField.IsLevelField == true && clevel < 3 && ainv.InventoryType == "Baseline")
-                {
-                    afield.FieldType = "Level";
-                    afield.AssetFieldOriginalIdentifier = (int)Asset.GetTrackingLevelOriginalIdentifier(clevel);
-                    afield.AssetFieldUpdatedIdentifier = (int)Asset.GetTrackingLevelUpdatedIdentifier(clevel);
-                    afield.AssetFieldOriginalName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldOriginalIdentifier);
-                    afield.AssetFieldUpdatedName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldUpdatedIdentifier);
-                    clevel++;
-                }
-                else if (cvfield < 12)
-                {
-                    afield.FieldType = "AssetData";
-                    afield.AssetFieldOriginalIdentifier = (int)Asset.GetAssetFieldOriginalIdentifier(cvfield);
-                    afield.AssetFieldUpdatedIdentifier = (int)Asset.GetAssetFieldUpdatedIdentifier(cvfield);
-                    afield.AssetFieldOriginalName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldOriginalIdentifier);
-                    afield.AssetFieldUpdatedName = Asset.GetAssetFieldNameFromIdentifier((Asset.AssetValueFields)afield.AssetFieldUpdatedIdentifier);
-                    cvfield++;
-                }
-                else
-                {
-                    App.DAUtil.RollbackTransaction();
-                    return false;
-                }
-
-                // SaveField must run before the selections are saved, because they use
-                // afield.FieldId, which is read after the save.
-                App.DAUtil.SaveField(afield);
-
-                // checking selections
-                if (afield.HasSelection)
-                {
-                    foreach (var ss in fvField.SelectionList)
-                    {
-                        var aselection = new Selection();
-                        aselection.InventoryId = afield.InventoryId;
-                        aselection.FieldId = afield.FieldId;
-                        aselection.SelectionValue = ss;
-                        App.DAUtil.SaveSelection(aselection);
-                    }
-                }
-
-                arrfield.Add(afield);
-                cnt++;
-            }
-
-            // saving asset values
-            if (invItem.AssetList != null && invItem.AssetList.Count > 0)
-            {
-                foreach (var assfile in invItem.AssetList)
-                {
-                    var adata = new Asset
-                    {
-                        InventoryId = invId,
-                        Status = "N"
-                    };
-
-                    // Values are matched to fields by position: the tag first, then FieldValues in
-                    // the same order as FieldList. A FieldValues list longer than FieldList minus
-                    // one goes past the end of arrfield and throws.
-                    var cnt1 = 0;
-
-                    var original1 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldOriginalIdentifier;
-                    var orignial2 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldUpdatedIdentifier;
-
-                    adata.SetOriginalValue(original1, assfile.TagField.Original);
-                    // Updated values start as copies of the originals, so an asset with no edits
-                    // has matching pairs.
-                    adata.SetUpdatedValue(orignial2, assfile.TagField.Original);
-                    cnt1++;
-
-                    foreach (var valueFileItem in assfile.FieldValues)
-                    {
-                        var original3 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldOriginalIdentifier;
-                        var orignial4 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldUpdatedIdentifier;
-
-                        adata.SetOriginalValue(original3, valueFileItem.Original);
-                        adata.SetUpdatedValue(orignial4, valueFileItem.Original);
-                        cnt1++;
-                    }
-
-                    App.DAUtil.SaveAsset(adata);
-                }
-            }
-
-            App.DAUtil.CommitTransaction();
-            return true;
         }
 
         private OneDriveInventoryItem ParseInventoryFileName(string filename)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
 using NorraNex.Helpers;

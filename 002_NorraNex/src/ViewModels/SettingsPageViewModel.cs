@@ -231,7 +231,7 @@ namespace NorraNex.ViewModels
                 IsBusy = true;
 
                 // Get available Owners for the Shared Folders
-                Owners = await _fileHelper.GetSharedWithMeFolderOwnersAsync(@"SageCALVITORInventory");
+                Owners = await _fileHelper.GetSharedWithMeFolderOwnersAsync(App.OneDriveInventoryFolder);
 
                 IsBusy = false;
             }

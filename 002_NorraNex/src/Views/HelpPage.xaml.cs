@@ -19,7 +19,7 @@ namespace NorraNex.Views
         {
             LoadingMsg.IsVisible = true;
         }
-        public void HelpOnNavigationDone(object sender, WebNavigatingEventArgs e)
+        public void HelpOnNavigationDone(object sender, WebNavigatedEventArgs e)
         {
             LoadingMsg.IsVisible = false;
         }

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 using NorraNex.ViewModels;
 using Prism.Navigation;
 using NorraNex.Views;
-using NorraNex.Util;
 using System.Linq;
 using NorraNex.Models.DBEntities;
 using Plugin.Media.Abstractions;

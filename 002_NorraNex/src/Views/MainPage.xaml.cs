@@ -1,4 +1,3 @@
-using Prism.Events;
 using Prism.Mvvm;
 using Prism.Navigation;
 using NorraNex.Helpers;

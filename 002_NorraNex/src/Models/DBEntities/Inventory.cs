@@ -24,6 +24,12 @@ namespace NorraNex.Models.DBEntities
         public string FileIdentifier { get; set; }
         public string DownloadFileName { get; set; }
         public string UploadFileName { get; set; }
+        /// <summary>
+        /// Where the file came from: the OneDrive id of the inventory folder that holds Prepared
+        /// (and Completed), and the drive of the sharing owner, null for the own drive.
+        /// </summary>
+        public string FolderId { get; set; }
+        public string DriveId { get; set; }
         public DateTime CreationDate { get; set; }
         public DateTime UpdateDate { get; set; }
         public string User { get; set; }

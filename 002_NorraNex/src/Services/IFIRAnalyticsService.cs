@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace NorraNex.Services
+{
+    public interface IFIRAnalyticsService
+    {
+        void LogEvent(string name, Dictionary<string, string> parameters);
+        void SetUserProperty(string name, string value);
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorraNex.Services
+{
+    public interface IToastMessage
+    {
+        void ShowMessage(string message);
+    }
+}

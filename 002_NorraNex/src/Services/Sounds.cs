@@ -1,0 +1,9 @@
+namespace NorraNex.Services
+{
+    public enum Sounds
+    {
+        Found,
+        NotFound,
+        Scanner
+    }
+}
