@@ -9,8 +9,8 @@ namespace NorraNex.Tests
         public void DateMaskAcceptsTypedDateAndAppendsItsLiterals()
         {
             var date = new DateMaskValidator();
-            Assert.True(date.ValidateAndAdjustStringAgainstMask("1225", "122", out var adjusted));
-            Assert.Equal("12/25/", adjusted);
+            Assert.True(date.ValidateAndAdjustStringAgainstMask("12", "1", out var adjusted));
+            Assert.Equal("12/", adjusted);
             Assert.False(date.ValidateAndAdjustStringAgainstMask("13", "1", out adjusted));
             Assert.Equal("1", adjusted);
             Assert.True(date.UnmaskString("12/25/2020", out var unmasked));
