@@ -3,6 +3,7 @@ using Android.Media;
 using NorraNex.Services;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.AudioService))]
 namespace NorraNex.Droid
 {
     /// <summary>

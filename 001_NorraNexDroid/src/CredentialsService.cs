@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Auth;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.CredentialsService))]
 namespace NorraNex.Droid
 {
     /// <summary>

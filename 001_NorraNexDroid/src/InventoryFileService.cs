@@ -2,6 +2,7 @@ using NorraNex.Services;
 using System;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.InventoryFileService))]
 namespace NorraNex.Droid
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Android.Content;
 using Java.Interop;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 
+[assembly: ExportRenderer(typeof(SettingsPage), typeof(NorraNex.Droid.SettingsPageRenderer))]
 namespace NorraNex.Droid
 {
     public class SettingsPageRenderer : PageRenderer

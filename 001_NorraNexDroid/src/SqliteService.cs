@@ -3,6 +3,7 @@ using SQLite;
 using System;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.SqliteService))]
 namespace NorraNex.Droid
 {
     public class SqliteService : ISQLite

@@ -8,6 +8,7 @@ using Android.Content;
 using Java.Interop;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 
+[assembly: ExportRenderer(typeof(TermsPoliciesPage), typeof(NorraNex.Droid.TermsPoliciesPageRenderer))]
 namespace NorraNex.Droid
 {
     internal class TermsPoliciesPageRenderer : PageRenderer

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using NorraNex.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.ToastMessage))]
 namespace NorraNex.Droid
 {
     public class ToastMessage : IToastMessage

@@ -1,5 +1,6 @@
 using Android.OS;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.UnitechScanner))]
 namespace NorraNex.Droid
 {
     /// <summary>

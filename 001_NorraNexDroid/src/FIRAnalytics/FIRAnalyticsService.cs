@@ -4,6 +4,7 @@ using System.Diagnostics;
 using Firebase.Analytics;
 using NorraNex.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorraNex.Droid.FIRAnalytics.FIRAnalyticsService))]
 namespace NorraNex.Droid.FIRAnalytics
 {
     public class FIRAnalyticsService : IFIRAnalyticsService

@@ -18,6 +18,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CompositeControl), typeof(NorraNex.Droid.Renderers.CompositeControlRenderer))]
 namespace NorraNex.Droid.Renderers
 {
     /// <summary>

@@ -9,8 +9,8 @@ using Android.Content;
 namespace NorraNex.Droid.Renderers
 {
     /// <summary>
-    /// Holds the initial date and the callback. OnDateSet is private and is not attached to any
-    /// dialog in this class.
+    /// Holds the initial date and the callback; the dialog it makes calls OnDateSet when a date is
+    /// set.
     /// </summary>
     public class DatePickerDialogFragment: AndroidX.Fragment.App.DialogFragment
     {
@@ -27,6 +27,11 @@ namespace NorraNex.Droid.Renderers
             _context = context;
             _date = date;
             _dateSetCallback = dateSetCallback;
+        }
+
+        public override Dialog OnCreateDialog(Bundle savedInstanceState)
+        {
+            return new DatePickerDialog(_context, OnDateSet, _date.Year, _date.Month - 1, _date.Day);
         }
 
         private void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs args)

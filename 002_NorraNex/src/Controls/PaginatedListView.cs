@@ -113,7 +113,7 @@ namespace NorraNex.Controls
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(
             propertyName: "IsVisible",
             returnType: typeof(bool),
-            declaringType: typeof(ToolbarItemEx), defaultValue: true, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnIsVisibleChanged);
+            declaringType: typeof(ToolbarItemEx), defaultValue: true, defaultBindingMode: BindingMode.OneWay, propertyChanged: OnIsVisibleChanged);
 
         public bool IsVisible
         {

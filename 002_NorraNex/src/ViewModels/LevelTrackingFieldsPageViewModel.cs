@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using NorraNex.Models.Conversion;
 using NorraNex.Models.DBEntities;
 using NorraNex.Views;
@@ -9,7 +11,7 @@ namespace NorraNex.ViewModels
     /// <summary>
     /// The inventory's current level tracking values, which every asset scanned afterwards gets.
     /// The page binds one input per Level field by its AssetFieldUpdatedName
-    /// (TrackingLevel1Updated...); the values live in LevelFieldValue and are saved on leaving.
+    /// (TrackingLevel1Updated...); the values live in LevelFieldValue.
     /// </summary>
     public class LevelTrackingFieldsPageViewModel : ViewModelBase
     {
@@ -25,19 +27,19 @@ namespace NorraNex.ViewModels
         public string TrackingLevel1Updated
         {
             get => _levels.TrackingLevel1Updated;
-            set { _levels.TrackingLevel1Updated = value; RaisePropertyChanged(); }
+            set => SetLevel(Asset.AssetValueFields.TrackingLevel1Updated, value);
         }
 
         public string TrackingLevel2Updated
         {
             get => _levels.TrackingLevel2Updated;
-            set { _levels.TrackingLevel2Updated = value; RaisePropertyChanged(); }
+            set => SetLevel(Asset.AssetValueFields.TrackingLevel2Updated, value);
         }
 
         public string TrackingLevel3Updated
         {
             get => _levels.TrackingLevel3Updated;
-            set { _levels.TrackingLevel3Updated = value; RaisePropertyChanged(); }
+            set => SetLevel(Asset.AssetValueFields.TrackingLevel3Updated, value);
         }
 
         public LevelTrackingFieldsPageViewModel(INavigationService navigationService)
@@ -66,12 +68,23 @@ namespace NorraNex.ViewModels
             View?.SetupCustomFields(_inventoryId);
         }
 
-        public override void OnNavigatedFrom(INavigationParameters parameters)
+        /// <summary>
+        /// Each edit is saved at once as the inventory's current value of that level field.
+        /// </summary>
+        private void SetLevel(Asset.AssetValueFields identifier, string value, [CallerMemberName] string propertyName = null)
         {
-            foreach (var field in _levelFields)
+            if (_levels.GetUpdatedValue(identifier) == value)
             {
-                App.DAUtil.SaveLevelFieldValue(_inventoryId, field.FieldId,
-                    _levels.GetUpdatedValue((Asset.AssetValueFields)field.AssetFieldUpdatedIdentifier));
+                return;
+            }
+
+            _levels.SetUpdatedValue(identifier, value);
+            RaisePropertyChanged(propertyName);
+
+            var field = _levelFields.FirstOrDefault(f => f.AssetFieldUpdatedIdentifier == (int)identifier);
+            if (field != null)
+            {
+                App.DAUtil.SaveLevelFieldValue(_inventoryId, field.FieldId, value);
             }
         }
     }

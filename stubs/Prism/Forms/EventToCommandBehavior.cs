@@ -37,14 +37,12 @@ namespace Prism.Behaviors
             set => SetValue(EventArgsConverterProperty, value);
         }
 
-        VisualElement _view;
         EventInfo _event;
         Delegate _handler;
 
         protected override void OnAttachedTo(VisualElement view)
         {
             base.OnAttachedTo(view);
-            _view = view;
             BindingContext = view.BindingContext;
             view.BindingContextChanged += OnViewBindingContextChanged;
             _event = view.GetType().GetRuntimeEvent(EventName)
@@ -57,11 +55,10 @@ namespace Prism.Behaviors
         {
             _event.RemoveEventHandler(view, _handler);
             view.BindingContextChanged -= OnViewBindingContextChanged;
-            _view = null;
             base.OnDetachingFrom(view);
         }
 
-        void OnViewBindingContextChanged(object sender, EventArgs e) => BindingContext = _view.BindingContext;
+        void OnViewBindingContextChanged(object sender, EventArgs e) => BindingContext = ((BindableObject)sender).BindingContext;
 
         void OnEvent(object sender, object eventArgs)
         {

@@ -138,7 +138,7 @@ namespace Prism.Navigation
         /// <summary>
         /// Makes the page for the next segment, taking the segments that go inside it: the next
         /// one for a FlyoutPage's Detail; for a NavigationPage the next one as its root (given to
-        /// its constructor when that takes a Page) and the rest pushed onto it. Every page made is
+        /// its constructor, which takes a Page) and the rest pushed onto it. Every page made is
         /// added to created, outer ones first.
         /// </summary>
         async Task<Page> Create(Queue<string> segments, List<Page> created)
@@ -149,18 +149,11 @@ namespace Prism.Navigation
 
             if (typeof(NavigationPage).IsAssignableFrom(type))
             {
-                NavigationPage navigationPage;
-                var takesRoot = type.GetConstructor(new[] { typeof(Page) });
-                if (takesRoot != null)
-                {
-                    if (segments.Count == 0) throw new InvalidOperationException($"'{segment}' needs a page to hold.");
-                    var root = await Create(segments, created);
-                    navigationPage = (NavigationPage)Construct(takesRoot, root);
-                }
-                else
-                {
-                    navigationPage = (NavigationPage)Construct(type.GetConstructor(Type.EmptyTypes));
-                }
+                var takesRoot = type.GetConstructor(new[] { typeof(Page) })
+                    ?? throw new MissingMethodException($"{type.Name} has no constructor taking its root page.");
+                if (segments.Count == 0) throw new InvalidOperationException($"'{segment}' needs a page to hold.");
+                var root = await Create(segments, created);
+                var navigationPage = (NavigationPage)Construct(takesRoot, root);
                 created.Insert(at, navigationPage);
                 while (segments.Count > 0) await navigationPage.PushAsync(await Create(segments, created));
                 return navigationPage;
