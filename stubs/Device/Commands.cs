@@ -103,9 +103,7 @@ namespace NorraNex.Device
         {
             var list = items.ToList();
             name = Normal(name);
-            if (int.TryParse(name, out var number))
-                return list.FirstOrDefault(i => i.Number == number);
-            return list.FirstOrDefault(i => i.Names.Any(n => string.Equals(Normal(n), name, StringComparison.OrdinalIgnoreCase)))
+            return FindExact(list, name)
                 ?? (name.Length == 0 ? null : list.FirstOrDefault(i => i.Names.Any(n => Normal(n).IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)));
         }
 
@@ -128,9 +126,10 @@ namespace NorraNex.Device
         static ScreenItem FindExact(List<ScreenItem> items, string name)
         {
             name = Normal(name);
+            bool Is(string n) => string.Equals(Normal(n), name, StringComparison.OrdinalIgnoreCase);
             return int.TryParse(name, out var number)
                 ? items.FirstOrDefault(i => i.Number == number)
-                : items.FirstOrDefault(i => i.Names.Any(n => string.Equals(Normal(n), name, StringComparison.OrdinalIgnoreCase)));
+                : items.FirstOrDefault(i => i.Names.Any(Is)) ?? items.FirstOrDefault(i => i.LaterNames.Any(Is));
         }
 
         static string Normal(string name) => (name ?? "").Trim().TrimEnd(':').Trim();

@@ -24,6 +24,7 @@ namespace NorraNex.Device
         readonly object phone;
         readonly MethodInfo run;
         readonly MethodInfo quit;
+        bool off;
 
         PhoneHost(string deviceDir)
         {
@@ -46,6 +47,9 @@ namespace NorraNex.Device
 
         public void Quit()
         {
+            if (off)
+                return;
+            off = true;
             Call(quit, phone);
             context.Unload();
         }

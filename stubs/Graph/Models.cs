@@ -41,11 +41,6 @@ namespace Microsoft.Graph
         public int? ChildCount { get; set; }
     }
 
-    public class File
-    {
-        public string MimeType { get; set; }
-    }
-
     public class RemoteItem : Entity
     {
         public string Name { get; set; }
@@ -62,7 +57,6 @@ namespace Microsoft.Graph
         public string Description { get; set; }
         public DateTimeOffset? CreatedDateTime { get; set; }
         public Folder Folder { get; set; }
-        public File File { get; set; }
         public IdentitySet CreatedBy { get; set; }
         public IdentitySet LastModifiedBy { get; set; }
         public ItemReference ParentReference { get; set; }

@@ -201,9 +201,11 @@ namespace NorraNex.ViewModels
             }
             else
             {
-                SearchResultsText = $"{_assetCount} Assets";
+                SearchResultsText = Count(_assetCount, "Asset");
             }
         }
+
+        private static string Count(int count, string noun) => $"{count} {noun}{(count == 1 ? "" : "s")}";
 
         private void LoadAssets()
         {
@@ -268,7 +270,7 @@ namespace NorraNex.ViewModels
             _searchCount = App.DAUtil.GetNumOfSearchForAssets(_inventoryId, SearchText);
             SearchList = new ObservableCollection<AssetItem>();
             LoadSearchAssets();
-            SearchResultsText = $"{_searchCount} Results";
+            SearchResultsText = Count(_searchCount, "Result");
             ShowList = false;
             ShowSearch = true;
             ShowClear = true;
@@ -281,7 +283,7 @@ namespace NorraNex.ViewModels
             ShowSearch = false;
             ShowClear = false;
             ShowList = true;
-            SearchResultsText = $"{_assetCount} Assets";
+            SearchResultsText = Count(_assetCount, "Asset");
         }
 
         private async void OnAssetSelectedCommand(AssetItem item)

@@ -31,6 +31,8 @@ namespace StandIn
         public string Line;
         public Element Element;
         public List<string> Names = new List<string>();
+        // Weaker names: a label right after a field, in the same layout, that names it.
+        public List<string> LaterNames = new List<string>();
         public Action Tap;
         public Action<string> Type;
         public Action<string> Search;
@@ -320,6 +322,9 @@ namespace StandIn
                         item.Tap = () => ((IMenuItemController)tool).Activate();
                 }
                 Walk(page, 0, null, false);
+                for (var i = 0; i + 1 < Items.Count; i++)
+                    if ((Items[i].Type ?? Items[i].Toggle ?? (object)Items[i].Pick) != null && Items[i + 1].Element is Label next && next.Parent == Items[i].Element.Parent)
+                        Items[i].LaterNames.AddRange(Items[i + 1].Names);
                 return this;
             }
 
@@ -384,7 +389,8 @@ namespace StandIn
                             imageButtonItem.Tap = imageButton.SendClicked;
                         return;
                     case Image image:
-                        if (!inRow || tapped != null)
+                        // An image without a picture takes no room on screen.
+                        if (image.Source != null && (!inRow || tapped != null))
                             Add(tapped != null ? "icon" : "image", ImageName(image.Source), image, depth).Tap = tapped;
                         return;
                     case Entry entry:
@@ -447,8 +453,9 @@ namespace StandIn
                         Carousel(carousel, depth);
                         return;
                     case View camera when camera.GetType().Name == "ZXingScannerView":
-                        var scanning = camera.GetType().GetProperty("IsScanning")?.GetValue(camera) as bool? == true;
-                        Add("camera", scanning ? "scanning" : "off", camera, depth);
+                        // The ZXing stand-in's scanner view (this stand-in does not reference it).
+                        bool Is(string property) => camera.GetType().GetProperty(property)?.GetValue(camera) as bool? == true;
+                        Add("camera", (!Is("IsScanning") ? "off" : Is("IsAnalyzing") ? "scanning" : "on, not analyzing") + (Is("IsTorchOn") ? ", light on" : ""), camera, depth);
                         return;
                 }
 
@@ -591,12 +598,24 @@ namespace StandIn
             static string OrEmpty(string text) => string.IsNullOrEmpty(text) ? "(empty)" : text;
         }
 
+        // A picture of the app's drawable resources (Resources/drawable*/NAME.*), or a file.
+        static bool Exists(string file)
+        {
+            if (string.IsNullOrEmpty(file) || System.IO.Path.IsPathRooted(file))
+                return System.IO.File.Exists(file);
+            var resources = System.IO.Path.Combine(Android.App.Application.AppDirectory, "Resources");
+            var name = System.IO.Path.GetFileNameWithoutExtension(file);
+            return System.IO.Directory.Exists(resources) && System.IO.Directory.GetDirectories(resources, "drawable*")
+                .SelectMany(System.IO.Directory.GetFiles)
+                .Any(f => string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
+        }
+
         static string ImageName(ImageSource source)
         {
             switch (source)
             {
                 case null: return null;
-                case FileImageSource file: return file.File;
+                case FileImageSource file: return file.File + (Exists(file.File) ? "" : " (missing)");
                 case UriImageSource uri: return uri.Uri?.ToString();
                 default: return "(picture)";
             }

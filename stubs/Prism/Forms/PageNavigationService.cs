@@ -89,7 +89,9 @@ namespace Prism.Navigation
                     throw new InvalidOperationException("There is no page to go back to.");
                 parameters = Prepare(parameters, NavigationMode.Back);
                 Call<INavigatedAware>(CurrentPage(navigationPage), a => a.OnNavigatedFrom(parameters));
-                await _page.Navigation.PopAsync();
+                goingBack = true;
+                try { await _page.Navigation.PopAsync(); }
+                finally { goingBack = false; }
                 Call<INavigatedAware>(CurrentPage(navigationPage), a => a.OnNavigatedTo(parameters));
                 return new NavigationResult { Success = true };
             }
@@ -112,6 +114,8 @@ namespace Prism.Navigation
                 else return page;
             }
         }
+
+        static bool goingBack;
 
         static INavigationParameters Prepare(INavigationParameters parameters, NavigationMode mode)
         {
@@ -155,6 +159,14 @@ namespace Prism.Navigation
                 var root = await Create(segments, created);
                 var navigationPage = (NavigationPage)Construct(takesRoot, root);
                 created.Insert(at, navigationPage);
+                navigationPage.Popped += (sender, e) =>
+                {
+                    // The back key pops without GoBackAsync: its pages hear of it as a Back navigation.
+                    if (goingBack) return;
+                    var parameters = Prepare(null, NavigationMode.Back);
+                    Call<INavigatedAware>(e.Page, a => a.OnNavigatedFrom(parameters));
+                    Call<INavigatedAware>(CurrentPage(navigationPage), a => a.OnNavigatedTo(parameters));
+                };
                 while (segments.Count > 0) await navigationPage.PushAsync(await Create(segments, created));
                 return navigationPage;
             }
