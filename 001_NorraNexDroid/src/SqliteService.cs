@@ -17,11 +17,10 @@ namespace NorraNex.Droid
 
             string path = Path.Combine(folderPath, dbName);
 
-            // File.Create returns an open stream that is not disposed here.
             if (!File.Exists(path))
             {
-                // create a write stream
-                File.Create(path);
+                // create the file, closing its write stream
+                File.Create(path).Dispose();
 
             }
 

@@ -87,11 +87,6 @@ namespace NorraNex.Tests
         public void DataImportReadsAFileFromDownloadsAndCopyDatabaseCopiesTheDatabaseThere()
         {
             using var s = new PhoneSession().SignedIn();
-            // The first start leaves the new database file's creation stream open (SqliteService),
-            // which refuses a copy until the app starts again: start it again, as a new process.
-            s.Start();
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             var downloads = Directory.CreateDirectory(Path.Combine(s.DeviceDir, "files", "Download")).FullName;
             File.Copy(Path.Combine(s.Prepared(), PhoneSession.HeadOffice), Path.Combine(downloads, PhoneSession.HeadOffice));
 

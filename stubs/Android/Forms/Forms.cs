@@ -37,6 +37,7 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, StandIn.SystemResources>();
             DependencyService.Register<IDeserializer, StandIn.PropertyStore>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            Registrar.Registered.Register(typeof(WebView), typeof(Platform.Android.WebViewRenderer));
             IsInitialized = true;
         }
 

@@ -137,6 +137,23 @@ namespace Xamarin.Forms.Platform.Android
         protected void SetNativeControl(TNativeView control) => Control = control;
     }
 
+    // The web view: "loads" its source, telling the element it navigated there.
+    public class WebViewRenderer : VisualElementRenderer<WebView>
+    {
+        public WebViewRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement?.Source is UrlWebViewSource source)
+            {
+                var controller = (IWebViewController)e.NewElement;
+                controller.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, source.Url));
+                controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, WebNavigationResult.Success));
+            }
+        }
+    }
+
     public class FormsEditText : global::Android.Widget.EditText
     {
         public FormsEditText(Context context) : base(context)
