@@ -94,8 +94,7 @@ namespace NorraNex.Tests
         public void ScanGoesIntoTheChosenScanField()
         {
             Assert.Contains("link: Asset Tag", s.Run("tap Laptop 14in"));
-            Assert.Contains("cannot be changed", s.Run("tap icon_barcode.png", "camera 100002"));
-            Assert.Contains("link: Asset Tag", s.Run("answer OK", "tap Asset Tag", "tap Cancel"));
+            Assert.Contains("link: Asset Tag", s.Run("tap Asset Tag", "tap Cancel"));
             Assert.Contains("link: Serial Number", s.Run("tap Asset Tag", "tap Serial Number"));
             Assert.Contains("Scanning into: Serial Number", s.Run("tap icon_barcode.png"));
             Assert.Contains("\"NN-999999\": XY-424242", s.Run("camera XY-424242"));

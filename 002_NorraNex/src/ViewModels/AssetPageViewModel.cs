@@ -229,16 +229,9 @@ namespace NorraNex.ViewModels
             }
         }
 
-        private async void OnScanned(string value)
+        private void OnScanned(string value)
         {
-            var identifier = (AssetValueFields)_scanField.AssetFieldUpdatedIdentifier;
-            if (identifier == AssetValueFields.TagValueUpdated && Status != AssetStatusEnum.Add)
-            {
-                await _dialogService.DisplayAlertAsync("Scan", $"The {ScanFieldName} of a downloaded asset cannot be changed. Select another scan field.", "OK");
-                return;
-            }
-
-            SetValue(identifier, value);
+            SetValue((AssetValueFields)_scanField.AssetFieldUpdatedIdentifier, value);
         }
 
         private void RaiseValuesChanged()
