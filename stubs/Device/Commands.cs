@@ -5,9 +5,10 @@
 //   toggle SWITCH    a switch (by the label before it, or number)
 //   pick PICKER CHOICE
 //   answer BUTTON    a button of the open alert
-//   back             the back key (closes an alert or popup first)
+//   back             the back key (closes an alert, popup or the menu first)
 //   menu             the menu button of a FlyoutPage
 //   scroll           the list (or carousel) on screen shows its next screenful
+//   pull             pulls the list on screen down: its refresh
 //   arrow FIELD      touches the drop-down arrow at the end of a field
 //   choose CHOICE    a choice of the open list popup (text or number)
 //   date YYYY-MM-DD  the open date picker: picks the date, OK
@@ -43,6 +44,8 @@ namespace NorraNex.Device
                         Popups.Top.Cancel();
                         return null;
                     }
+                    if (Screen.CloseMenu())
+                        return null;
                     if (Android.App.Activity.Current == null)
                         return "the app is not running";
                     Android.App.Activity.Current.OnBackPressed();
@@ -84,6 +87,8 @@ namespace NorraNex.Device
                     return Screen.OpenMenu() ? null : "this page has no menu";
                 case "scroll":
                     return Screen.Scroll() ? null : "nothing more to scroll to";
+                case "pull":
+                    return Screen.Pull() ? null : "no list to pull on screen";
                 case "camera":
                     return Camera(items, argument);
             }

@@ -34,6 +34,17 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public void PullingTheInventoryListShowsAChangeMadeBehindItsBack()
+        {
+            using var s = new PhoneSession().SignedIn();
+            s.Download("HeadOffice");
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(s.DeviceDir, "data", "SQLiteEx.db3")))
+                db.Execute("UPDATE Inventory SET Name = ?", "Head Office East");
+            Assert.DoesNotContain("Head Office East", s.Run("show"));
+            Assert.Contains("Head Office East | 32 assets", s.Run("pull"));
+        }
+
+        [Fact]
         public void InventoryListOpensARowAndDeletesItWithItsPhotos()
         {
             using var s = new PhoneSession().SignedIn();

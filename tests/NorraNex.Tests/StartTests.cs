@@ -96,5 +96,16 @@ namespace NorraNex.Tests
             Assert.DoesNotContain("alice@contoso.com", settings);
             Assert.Contains("alice@contoso.com", s.Run("tap Sign In", "answer Continue"));
         }
+
+        [Fact]
+        public void SignedOutSettingsAsksForTheSignInAsItOpens()
+        {
+            using var s = new PhoneSession().SignedIn();
+            s.Run("menu", "tap Settings", "tap Sign Out");
+            Assert.Contains("Login Required", s.Run("menu", "tap Settings"));
+            Assert.Contains("Please Sign in.", s.Run("answer Cancel"));
+            s.Run("menu", "tap Settings");
+            Assert.Contains("[3] link: Sign Out", s.Run("answer Continue"));
+        }
     }
 }

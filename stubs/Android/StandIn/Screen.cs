@@ -74,6 +74,13 @@ namespace StandIn
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => OpenAlert(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => OpenAlert(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => OpenAlert(args));
+            // As on Android, a page is platform-enabled (and shows the alerts it holds) as soon as
+            // it is set or pushed, not only once drawn.
+            application.DescendantAdded += (sender, e) =>
+            {
+                if (e.Element is Page page)
+                    page.IsPlatformEnabled = true;
+            };
         }
 
         static bool AppOnScreen => app != null && Activity.Current is FormsAppCompatActivity && !Activity.Current.IsFinishing && Root != null;
@@ -161,6 +168,23 @@ namespace StandIn
                 return false;
             flyout.IsPresented = true;
             return true;
+        }
+
+        // The back key with the menu open (the drawer takes it first): closes the menu.
+        internal static bool CloseMenu()
+        {
+            var flyout = AppOnScreen ? Shown(Root).OfType<FlyoutPage>().LastOrDefault(f => f.IsPresented) : null;
+            if (flyout != null)
+                flyout.IsPresented = false;
+            return flyout != null;
+        }
+
+        // Android's pull on the list on screen: its refresh, which runs its RefreshCommand.
+        internal static bool Pull()
+        {
+            var list = AppOnScreen ? new Walker(false).Run().Items.Select(i => i.Element).OfType<ListView>().FirstOrDefault(l => l.IsPullToRefreshEnabled) : null;
+            ((IListViewController)list)?.SendRefreshing();
+            return list != null;
         }
 
         // The back key, given to the page first: a modal page, else the main page.
