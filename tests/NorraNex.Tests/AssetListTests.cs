@@ -83,6 +83,20 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public void ScanningAnAddedAssetOpensItAndLeavesItNew()
+        {
+            using var s = new PhoneSession();
+            OpenAssetList(s);
+            s.Run("tap scan.png", "camera 999999", "answer Add", "tap Save", "answer OK", "back");
+            var asset = s.Run("tap scan.png", "camera 999999");
+            Assert.Contains("== Edit Asset ==", asset);
+            Assert.Contains("Status: New", asset);
+            var list = s.Run("back");
+            Assert.Contains("New: 1", list);
+            Assert.Contains("Found: 0", list);
+        }
+
+        [Fact]
         public void LaserScanOnAUnitechPhoneMarksTheAssetFound()
         {
             using var s = new PhoneSession();

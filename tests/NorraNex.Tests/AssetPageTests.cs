@@ -101,6 +101,29 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public void LaserOnAUnitechPhoneFillsTheChosenScanField()
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("NORRANEX_MANUFACTURER", "Unitech");
+                Environment.SetEnvironmentVariable("NORRANEX_MODEL", "PA760");
+                s.Start();
+                s.Run("tap HeadOffice", "tap Laptop 14in", "tap Asset Tag", "tap Serial Number");
+                Assert.Contains("broadcast: unitech.scanservice.software_scankey scan=true", s.Run("tap icon_barcode.png"));
+                var asset = s.Run("laser XY-424242");
+                Assert.Contains("== Edit Asset ==", asset);
+                Assert.Contains("\"NN-999999\": XY-424242", asset);
+                Assert.DoesNotContain("No asset has the tag", asset);
+                Assert.Contains("Monitor 27in", s.Run("back", "laser 100002"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORRANEX_MANUFACTURER", null);
+                Environment.SetEnvironmentVariable("NORRANEX_MODEL", null);
+            }
+        }
+
+        [Fact]
         public void LevelTrackingFieldsShowTheAssetsLevelsAndEditsAreSavedWithIt()
         {
             var levels = s.Run("tap Laptop 14in", "tap Level Tracking Fields");

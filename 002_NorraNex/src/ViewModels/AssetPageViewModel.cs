@@ -59,7 +59,7 @@ namespace NorraNex.ViewModels
             CameraCommand = new Command(OnCamera);
             ReviewImageCommand = new Command(OnReviewImage);
             SelectScanFieldCommand = new Command(() => NavigateTo("ScanFieldPage", ("ScanFieldName", ScanFieldName), ("InventoryId", _asset.InventoryId)));
-            ScanTapCommand = new Command(() => NavigateTo("ScannerPage", ("ScanFieldName", ScanFieldName)));
+            ScanTapCommand = new Command(OnScanTap);
             HelpCommand = new Command(() => NavigateTo("HelpPage"));
         }
 
@@ -156,6 +156,11 @@ namespace NorraNex.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
+            // Laser scans fill the scan field only while this page is the one on screen.
+            MessagingCenter.Unsubscribe<App, string>(this, "ScanBarcode");
+            MessagingCenter.Subscribe<App, string>(this, "ScanBarcode", (sender, barcode) =>
+                Device.BeginInvokeOnMainThread(() => OnScanned(barcode)));
+
             if (parameters.GetNavigationMode() == NavigationMode.Back)
             {
                 OnReturn(parameters.GetValue<Tuple<string, bool, object>>("Payload"));
@@ -196,6 +201,11 @@ namespace NorraNex.ViewModels
             RaiseValuesChanged();
         }
 
+        public override void OnNavigatedFrom(INavigationParameters parameters)
+        {
+            MessagingCenter.Unsubscribe<App, string>(this, "ScanBarcode");
+        }
+
         /// <summary>
         /// Reads what AssetExtPage, ImageReviewPage, ScanFieldPage and ScannerPage send back:
         /// (sender page, has a value, value).
@@ -229,9 +239,26 @@ namespace NorraNex.ViewModels
             }
         }
 
+        /// <summary>
+        /// A supported handheld scans with its laser; the code comes back as the ScanBarcode
+        /// message. Any other phone scans with the camera page.
+        /// </summary>
+        private void OnScanTap()
+        {
+            var scanner = DeviceHelper.SupportsScannerModel ? DependencyService.Get<IScanner>() : null;
+            if (scanner != null)
+            {
+                scanner.Scan(true);
+                return;
+            }
+
+            NavigateTo("ScannerPage", ("ScanFieldName", ScanFieldName));
+        }
+
         private void OnScanned(string value)
         {
             SetValue((AssetValueFields)_scanField.AssetFieldUpdatedIdentifier, value);
+            AudioHelper.PlayAudio(Sounds.Scanner);
         }
 
         private void RaiseValuesChanged()

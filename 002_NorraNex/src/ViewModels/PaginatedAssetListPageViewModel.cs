@@ -361,7 +361,11 @@ namespace NorraNex.ViewModels
             var asset = App.DAUtil.GetAssetByTagValue(_inventoryId, tag);
             if (asset != null)
             {
-                MarkFound(_inventoryId, asset);
+                // An asset added in this inventory stays New.
+                if (asset.Status != AssetStatus.NAME_ADD)
+                {
+                    MarkFound(_inventoryId, asset);
+                }
                 AudioHelper.PlayAudio(Sounds.Found);
                 await OpenAsset(asset);
                 return;
