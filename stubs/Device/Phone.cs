@@ -41,7 +41,7 @@ namespace NorraNex.Device
             deviceDir = Path.GetFullPath(string.IsNullOrEmpty(deviceDir) ? Storage.DeviceDir : deviceDir);
             DeviceDir = deviceDir;
             Environment.SetEnvironmentVariable("NORRANEX_DEVICE_DIR", deviceDir);
-            foreach (var folder in new[] { "data", "files", "sdcard" })
+            foreach (var folder in new[] { "data", "files" })
                 Directory.CreateDirectory(Path.Combine(deviceDir, folder));
             // The app's private folder is HOME; .NET takes SpecialFolder.Personal and MyDocuments
             // from XDG_DOCUMENTS_DIR (else $HOME/Documents), so that points there too.

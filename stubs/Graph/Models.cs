@@ -33,12 +33,10 @@ namespace Microsoft.Graph
     {
         public string Id { get; set; }
         public string DriveId { get; set; }
-        public string Path { get; set; }
     }
 
     public class Folder
     {
-        public int? ChildCount { get; set; }
     }
 
     public class RemoteItem : Entity
@@ -53,7 +51,6 @@ namespace Microsoft.Graph
     public class DriveItem : Entity
     {
         public string Name { get; set; }
-        public long? Size { get; set; }
         public string Description { get; set; }
         public DateTimeOffset? CreatedDateTime { get; set; }
         public Folder Folder { get; set; }
@@ -65,14 +62,11 @@ namespace Microsoft.Graph
 
     public class Drive : Entity
     {
-        public string Name { get; set; }
-        public IdentitySet Owner { get; set; }
     }
 
     public class User : Entity
     {
         public string DisplayName { get; set; }
-        public string Mail { get; set; }
         public string UserPrincipalName { get; set; }
     }
 
@@ -88,8 +82,6 @@ namespace Microsoft.Graph
     public class UploadSession
     {
         public string UploadUrl { get; set; }
-        public DateTimeOffset? ExpirationDateTime { get; set; }
-        public IEnumerable<string> NextExpectedRanges { get; set; }
     }
 
     public class Error

@@ -290,33 +290,10 @@ internal sealed class Graph
             return Error(400, "invalidRequest", "The parent item is not a folder.");
         }
 
-        var behavior = body["@microsoft.graph.conflictBehavior"]?.GetValue<string>()
-            ?? req.Query["@microsoft.graph.conflictBehavior"].FirstOrDefault() ?? "fail";
-        var existing = store.Locate(owner, Store.Join(parent, name));
-        if (existing != null)
+        // The app sends no conflict behaviour: Graph's default, fail.
+        if (store.Locate(owner, Store.Join(parent, name)) != null)
         {
-            if (behavior == "rename")
-            {
-                int n = 1;
-                while (store.Locate(owner, Store.Join(parent, $"{name} {n}")) != null)
-                {
-                    n++;
-                }
-
-                name = $"{name} {n}";
-            }
-            else if (behavior == "replace" && Directory.Exists(store.Full(owner, existing)))
-            {
-                return Json(store.Item(owner, existing));
-            }
-            else if (behavior == "replace")
-            {
-                File.Delete(store.Full(owner, existing));
-            }
-            else
-            {
-                return Error(409, "nameAlreadyExists", "An item with the same name already exists under the parent.");
-            }
+            return Error(409, "nameAlreadyExists", "An item with the same name already exists under the parent.");
         }
 
         var rel = Store.Join(parent, name);

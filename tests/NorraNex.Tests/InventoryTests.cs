@@ -105,12 +105,11 @@ namespace NorraNex.Tests
             var app = AssemblyLoadContext.All.Last(c => c.Name == "phone").Assemblies.Single(a => a.GetName().Name == "NorraNex").GetType("NorraNex.App");
             var dataImport = app.GetProperty("DFUtil").GetValue(null);
             var args = new object[] { PhoneSession.HeadOffice, null };
-            var import = dataImport.GetType().GetMethods().Single(m => m.Name == "ImportDataFile" && m.GetParameters()[0].ParameterType == typeof(string));
-            Assert.True((bool)import.Invoke(dataImport, args));
+            Assert.True((bool)dataImport.GetType().GetMethod("ImportDataFile").Invoke(dataImport, args));
             Assert.Equal("HeadOffice", args[1].GetType().GetProperty("Name").GetValue(args[1]));
 
             Assert.True((bool)dataImport.GetType().GetMethod("CopyDatabase").Invoke(dataImport, null));
-            Assert.True(new FileInfo(Path.Combine(downloads, "SQLiteEx.db3")).Length > 0);
+            Assert.True(new FileInfo(Path.Combine(downloads, "NorraNexDB.db3")).Length > 0);
         }
 
         [Fact]

@@ -74,12 +74,46 @@ namespace NorraNex.Helpers
         }
 
         /// <summary>
+        /// Unknown JSON members are ignored; a deserializer error or a null result both return
+        /// false with invOut null.
+        /// </summary>
+        private static bool ImportDataFile(StreamReader sr, out InventoryFileItem invOut)
+        {
+            invOut = null;
+
+            if (sr == null)
+            {
+                return false;
+            }
+
+            JsonSerializer serializer = new JsonSerializer
+            {
+                MissingMemberHandling = MissingMemberHandling.Ignore
+            };
+
+            try
+            {
+                invOut = (InventoryFileItem)serializer.Deserialize(sr, typeof(InventoryFileItem));
+            }
+            catch
+            {
+                return false;
+            }
+
+            if (invOut == null)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Fills ainv (which already holds where the file came from) from the file's header and
         /// saves it with its fields, selections and assets.
         /// </summary>
         private static bool LoadInventoryFromStreamReader(StreamReader sr, Inventory ainv)
         {
-            if (!App.DFUtil.ImportDataFile(sr, out var invItem))
+            if (!ImportDataFile(sr, out var invItem))
             {
                 return false;
             }

@@ -27,53 +27,54 @@ namespace NorraNex.Services
             }
 
             // Read file and deserialize json
-            using (StreamReader reader = DependencyService.Get<IInventoryFileOperations>().ReadInventoryFile(filename))
-            {
-                return ImportDataFile(reader, out invOut);
-            }
-        }
-
-        /// <summary>
-        /// Unknown JSON members are ignored; a deserializer error or a null result both return
-        /// false with invOut null. The caller owns the reader.
-        /// </summary>
-        public bool ImportDataFile(StreamReader sr, out InventoryFileItem invOut)
-        {
-            invOut = null;
-
-            if (sr == null)
+            StreamReader reader = DependencyService.Get<IInventoryFileOperations>().ReadInventoryFile(filename);
+            if (reader == null)
             {
                 return false;
             }
 
-            JsonSerializer serializer = new JsonSerializer
-            {
-                MissingMemberHandling = MissingMemberHandling.Ignore
-            };
+            JsonSerializer jsonSer = new JsonSerializer();
 
+            // Json file string deserialize to object.
             try
             {
-                invOut = (InventoryFileItem)serializer.Deserialize(sr, typeof(InventoryFileItem));
+                invOut = (InventoryFileItem)jsonSer.Deserialize(reader, typeof(InventoryFileItem));
             }
             catch
             {
+                if (reader != null)
+                {
+                    reader.Dispose();
+                }
+
                 return false;
             }
 
             if (invOut == null)
             {
+                if (reader != null)
+                {
+                    reader.Dispose();
+                }
+
                 return false;
             }
+
+            if(reader != null)
+            {
+                reader.Dispose();
+            }
+
             return true;
         }
 
         /// <summary>
-        /// Copies the database by this fixed file name, which must match the one the ISQLite
-        /// connection opens (SqliteService's SQLiteEx.db3).
+        /// Copies the database that the ISQLite connection opens into the inventory folder, under
+        /// this fixed file name.
         /// </summary>
         public bool CopyDatabase()
         {
-            if (!DependencyService.Get<IInventoryFileOperations>().CopyDatabase("SQLiteEx.db3"))
+            if (!DependencyService.Get<IInventoryFileOperations>().CopyDatabase("NorraNexDB.db3"))
             {
                 return false;
             }

@@ -1,5 +1,3 @@
-using System;
-
 namespace NorraNex.Services
 {
     /// <summary>
@@ -7,9 +5,6 @@ namespace NorraNex.Services
     /// </summary>
     public interface IAudioService
     {
-        Action OnFinishedPlaying { get; set; }
         void Play(string pathToAudioFile);
-        void Play();
-        void Pause();
     }
 }

@@ -5,6 +5,5 @@ namespace NorraNex.Services
     public interface IFIRAnalyticsService
     {
         void LogEvent(string name, Dictionary<string, string> parameters);
-        void SetUserProperty(string name, string value);
     }
 }

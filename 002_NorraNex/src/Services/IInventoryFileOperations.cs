@@ -15,6 +15,5 @@ namespace NorraNex.Services
         bool DeleteInventoryImageFolder(int inventoryId);
         StreamWriter CreateTemporaryInventoryFile(string inventoryFileName);
         Stream ReadTemporaryInventoryFile(string inventoryFileName);
-        long GetTemporaryInventoryFileSize(string inventoryFileName);
     }
 }

@@ -5,10 +5,6 @@ namespace NorraNex
     /// </summary>
     public interface IScanner
     {
-        string getModel();
-        void StartScanService();
-        void CloseScanService();
-        void SetScan2Key(bool on);
         void Scan(bool on);
     }
 }

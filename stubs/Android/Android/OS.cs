@@ -40,7 +40,5 @@ namespace Android.OS
         public static readonly string DirectoryDownloads = "Download";
 
         public static readonly string DirectoryPictures = "Pictures";
-
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(StandIn.Storage.Folder("sdcard"));
     }
 }

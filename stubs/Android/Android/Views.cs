@@ -63,18 +63,15 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        internal MotionEvent(MotionEventActions action, float rawX, float rawY)
+        internal MotionEvent(MotionEventActions action, float rawX)
         {
             Action = action;
             RawX = rawX;
-            RawY = rawY;
         }
 
         public MotionEventActions Action { get; }
 
         public float RawX { get; }
-
-        public float RawY { get; }
     }
 }
 
@@ -125,13 +122,10 @@ namespace Android.Graphics.Drawables
 {
     public class Drawable : Java.Lang.Object
     {
-        internal Drawable(int resourceId, int size)
+        internal Drawable(int size)
         {
-            ResourceId = resourceId;
             Bounds = new Android.Graphics.Rect(0, 0, size, size);
         }
-
-        internal int ResourceId { get; }
 
         public Android.Graphics.Rect Bounds { get; }
     }

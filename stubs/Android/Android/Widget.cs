@@ -61,10 +61,10 @@ namespace Android.Widget
         // Resource ids of the drawables beside the text; 0 is none.
         public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom)
         {
-            drawables[0] = start == 0 ? null : new Drawable(start, 48);
-            drawables[1] = top == 0 ? null : new Drawable(top, 48);
-            drawables[2] = end == 0 ? null : new Drawable(end, 48);
-            drawables[3] = bottom == 0 ? null : new Drawable(bottom, 48);
+            drawables[0] = start == 0 ? null : new Drawable(48);
+            drawables[1] = top == 0 ? null : new Drawable(48);
+            drawables[2] = end == 0 ? null : new Drawable(48);
+            drawables[3] = bottom == 0 ? null : new Drawable(48);
         }
 
         // Left, top, right, bottom (a left-to-right screen).
@@ -145,8 +145,6 @@ namespace Android.Widget
         }
 
         public override int Count => objects.Count;
-
-        public T GetItem(int position) => objects[position];
 
         internal override string TextAt(int position) => objects[position]?.ToString();
     }

@@ -13,10 +13,7 @@ namespace Microsoft.IdentityModel.Clients.ActiveDirectory
     {
         public PlatformParameters(Activity callerActivity)
         {
-            CallerActivity = callerActivity;
         }
-
-        public Activity CallerActivity { get; }
     }
 }
 

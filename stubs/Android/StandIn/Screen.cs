@@ -1,5 +1,5 @@
 // Stand-in for the Android phone's screen (what Xamarin.Forms.Platform.Android draws), as text.
-// The page on screen is the top modal page or Application.MainPage, through a FlyoutPage's
+// The page on screen is Application.MainPage, through a FlyoutPage's
 // Detail (its Flyout while the menu is open) and a NavigationPage's top page. Printed: the
 // title, the toolbar items, then the visible elements in order (labels, links = tappable labels,
 // buttons, entries with their text, switches, pickers, images and icons by file name, list rows
@@ -48,7 +48,7 @@ namespace StandIn
         const double ScreenWidth = 360, ScreenHeight = 640;
 
         static readonly object subscriber = new object();
-        static readonly List<object> alerts = new List<object>();
+        static readonly List<AlertArguments> alerts = new List<AlertArguments>();
         static readonly ConditionalWeakTable<VisualElement, object> renderers = new ConditionalWeakTable<VisualElement, object>();
         static readonly ConditionalWeakTable<ListView, ListState> lists = new ConditionalWeakTable<ListView, ListState>();
         static readonly ConditionalWeakTable<CarouselView, Dictionary<object, View>> carousels = new ConditionalWeakTable<CarouselView, Dictionary<object, View>>();
@@ -69,11 +69,7 @@ namespace StandIn
             activity = hostActivity;
             app = application;
             MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
-            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName);
-            MessagingCenter.Unsubscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => OpenAlert(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => OpenAlert(args));
-            MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => OpenAlert(args));
             // As on Android, a page is platform-enabled (and shows the alerts it holds) as soon as
             // it is set or pushed, not only once drawn.
             application.DescendantAdded += (sender, e) =>
@@ -85,7 +81,7 @@ namespace StandIn
 
         static bool AppOnScreen => app != null && Activity.Current is FormsAppCompatActivity && !Activity.Current.IsFinishing && Root != null;
 
-        static Page Root => app.NavigationProxy.ModalStack.LastOrDefault() ?? app.MainPage;
+        static Page Root => app.MainPage;
 
         // The pages drawn: the root and, down its containers, the page shown in each.
         static IEnumerable<Page> Shown(Page page)
@@ -187,18 +183,8 @@ namespace StandIn
             return list != null;
         }
 
-        // The back key, given to the page first: a modal page, else the main page.
-        internal static bool BackPressed()
-        {
-            var modal = app.NavigationProxy.ModalStack.LastOrDefault();
-            if (modal != null)
-            {
-                if (!modal.SendBackButtonPressed())
-                    app.MainPage.Navigation.PopModalAsync();
-                return true;
-            }
-            return app.MainPage?.SendBackButtonPressed() == true;
-        }
+        // The back key, given to the main page first.
+        internal static bool BackPressed() => app.MainPage?.SendBackButtonPressed() == true;
 
         // The list or carousel on screen shows its next screenful.
         internal static bool Scroll()
@@ -210,65 +196,36 @@ namespace StandIn
 
         // --- alerts ---
 
-        static void OpenAlert(object args)
+        static void OpenAlert(AlertArguments args)
         {
             alerts.Add(args);
             Looper.DialogOpened();
         }
 
-        static void CloseAlert(object args)
+        static void CloseAlert(AlertArguments args, bool result)
         {
             alerts.Remove(args);
             Looper.DialogClosed();
+            args.SetResult(result);
         }
 
-        static IEnumerable<string> AlertLines(object alert)
+        static IEnumerable<string> AlertLines(AlertArguments a)
         {
-            switch (alert)
-            {
-                case AlertArguments a:
-                    yield return $"-- alert: {a.Title} --";
-                    if (!string.IsNullOrEmpty(a.Message))
-                        yield return a.Message;
-                    yield return string.Join(" ", new[] { a.Accept, a.Cancel }.Where(b => b != null).Select(b => $"[{b}]"));
-                    break;
-                case ActionSheetArguments s:
-                    yield return $"-- choose: {s.Title} --";
-                    yield return string.Join(" ", SheetButtons(s).Select(b => $"[{b}]"));
-                    break;
-                case PromptArguments p:
-                    yield return $"-- prompt: {p.Title} --";
-                    if (!string.IsNullOrEmpty(p.Message))
-                        yield return p.Message;
-                    yield return $"[{p.Accept}] [{p.Cancel}]";
-                    break;
-            }
+            yield return $"-- alert: {a.Title} --";
+            if (!string.IsNullOrEmpty(a.Message))
+                yield return a.Message;
+            yield return string.Join(" ", new[] { a.Accept, a.Cancel }.Where(b => b != null).Select(b => $"[{b}]"));
         }
-
-        static IEnumerable<string> SheetButtons(ActionSheetArguments s) =>
-            (s.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { s.Destruction, s.Cancel }).Where(b => b != null);
 
         // Taps a button of the open alert; false when it has no such button.
         internal static bool Answer(string button)
         {
             var alert = alerts.LastOrDefault();
             bool Is(string b) => b != null && string.Equals(b, button, StringComparison.OrdinalIgnoreCase);
-            switch (alert)
-            {
-                case AlertArguments a when Is(a.Accept) || Is(a.Cancel):
-                    CloseAlert(a);
-                    a.SetResult(Is(a.Accept));
-                    return true;
-                case ActionSheetArguments s when SheetButtons(s).Any(Is):
-                    CloseAlert(s);
-                    s.SetResult(SheetButtons(s).First(Is));
-                    return true;
-                case PromptArguments p when Is(p.Accept) || Is(p.Cancel):
-                    CloseAlert(p);
-                    p.SetResult(Is(p.Accept) ? p.InitialValue ?? "" : null);
-                    return true;
-            }
-            return false;
+            if (alert == null || !(Is(alert.Accept) || Is(alert.Cancel)))
+                return false;
+            CloseAlert(alert, Is(alert.Accept));
+            return true;
         }
 
         // The back key closes the open alert without an answer; false when none is open.
@@ -277,13 +234,7 @@ namespace StandIn
             var alert = alerts.LastOrDefault();
             if (alert == null)
                 return false;
-            CloseAlert(alert);
-            switch (alert)
-            {
-                case AlertArguments a: a.SetResult(false); break;
-                case ActionSheetArguments s: s.SetResult(s.Cancel); break;
-                case PromptArguments p: p.SetResult(null); break;
-            }
+            CloseAlert(alert, false);
             return true;
         }
 
@@ -395,22 +346,16 @@ namespace StandIn
                 switch (element)
                 {
                     case Label label:
-                        var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-                        if (string.IsNullOrEmpty(text))
+                        if (string.IsNullOrEmpty(label.Text))
                             return;
-                        lastLabel = text;
+                        lastLabel = label.Text;
                         if (!inRow || tapped != null)
-                            Add(tapped != null ? "link" : "label", text, label, depth).Tap = tapped;
+                            Add(tapped != null ? "link" : "label", label.Text, label, depth).Tap = tapped;
                         return;
                     case Button button:
                         var buttonItem = Add("button", button.Text ?? ImageName(button.ImageSource), button, depth, enabled);
                         if (enabled)
                             buttonItem.Tap = button.SendClicked;
-                        return;
-                    case ImageButton imageButton:
-                        var imageButtonItem = Add("button", ImageName(imageButton.Source), imageButton, depth, enabled);
-                        if (enabled)
-                            imageButtonItem.Tap = imageButton.SendClicked;
                         return;
                     case Image image:
                         // An image without a picture takes no room on screen.
@@ -424,13 +369,8 @@ namespace StandIn
                         {
                             entryItem.Type = value => { entry.Text = value; entry.SendCompleted(); };
                             if (NativeView(entry) is Android.Widget.EditText editText)
-                                entryItem.Arrow = () => editText.DispatchTouch(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, editText.Right, 0));
+                                entryItem.Arrow = () => editText.DispatchTouch(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, editText.Right));
                         }
-                        return;
-                    case Editor editor:
-                        var editorItem = Field("editor" + Quoted(editor.Placeholder), OrEmpty(editor.Text), editor, depth, enabled, editor.Placeholder);
-                        if (enabled)
-                            editorItem.Type = value => editor.Text = value;
                         return;
                     case SearchBar searchBar:
                         var searchItem = Field("search" + Quoted(searchBar.Placeholder), OrEmpty(searchBar.Text), searchBar, depth, enabled, searchBar.Placeholder);
@@ -444,11 +384,6 @@ namespace StandIn
                         var switchItem = Field("switch", toggle.IsToggled ? "on" : "off", toggle, depth, enabled);
                         if (enabled)
                             switchItem.Toggle = () => toggle.IsToggled = !toggle.IsToggled;
-                        return;
-                    case CheckBox check:
-                        var checkItem = Field("checkbox", check.IsChecked ? "on" : "off", check, depth, enabled);
-                        if (enabled)
-                            checkItem.Toggle = () => check.IsChecked = !check.IsChecked;
                         return;
                     case Picker picker:
                         var choices = picker.Items.ToList();
@@ -468,7 +403,7 @@ namespace StandIn
                             Add("busy", null, indicator, depth);
                         return;
                     case WebView web:
-                        Add("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(page)" : null, web, depth);
+                        Add("web", (web.Source as UrlWebViewSource)?.Url, web, depth);
                         return;
                     case ListView list:
                         List(list, depth);
@@ -496,8 +431,6 @@ namespace StandIn
             void List(ListView list, int depth)
             {
                 var state = lists.GetOrCreateValue(list);
-                if (list.HeaderElement != null)
-                    Walk(list.HeaderElement, depth, null, false);
                 var cells = list.TemplatedItems;
                 var count = cells.Count;
                 state.Offset = Math.Max(0, Math.Min(state.Offset, count - 1));
@@ -547,19 +480,10 @@ namespace StandIn
 
             static List<string> CellTexts(Cell cell)
             {
-                switch (cell)
-                {
-                    case TextCell t:
-                        return new[] { t.Text, t.Detail }.Where(s => !string.IsNullOrEmpty(s)).ToList();
-                    case SwitchCell s:
-                        return new[] { s.Text, s.On ? "on" : "off" }.Where(x => !string.IsNullOrEmpty(x)).ToList();
-                    case EntryCell e:
-                        return new[] { e.Label, e.Text }.Where(x => !string.IsNullOrEmpty(x)).ToList();
-                    case ViewCell v when v.View != null:
-                        var labels = Texts(v.View, onlyLabels: true);
-                        return labels.Count > 0 ? labels : Texts(v.View, onlyLabels: false);
-                }
-                return new List<string>();
+                if (!(cell is ViewCell v) || v.View == null)
+                    return new List<string>();
+                var labels = Texts(v.View, onlyLabels: true);
+                return labels.Count > 0 ? labels : Texts(v.View, onlyLabels: false);
             }
 
             // The visible labels' texts (or images' names) inside a view, in order.
@@ -570,9 +494,8 @@ namespace StandIn
                     return found;
                 if (element is Label label)
                 {
-                    var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-                    if (!string.IsNullOrEmpty(text))
-                        found.Add(text);
+                    if (!string.IsNullOrEmpty(label.Text))
+                        found.Add(label.Text);
                 }
                 else if (element is Image image && !onlyLabels)
                     found.Add(ImageName(image.Source));
@@ -600,8 +523,7 @@ namespace StandIn
                 var current = items[position];
                 if (!views.TryGetValue(current, out var view))
                 {
-                    var template = carousel.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(current, carousel) : carousel.ItemTemplate;
-                    view = template?.CreateContent() as View ?? new Label { Text = current?.ToString() };
+                    view = carousel.ItemTemplate?.CreateContent() as View ?? new Label { Text = current?.ToString() };
                     view.BindingContext = current;
                     view.Parent = carousel;
                     views[current] = view;
@@ -640,7 +562,6 @@ namespace StandIn
             {
                 case null: return null;
                 case FileImageSource file: return file.File + (Exists(file.File) ? "" : " (missing)");
-                case UriImageSource uri: return uri.Uri?.ToString();
                 default: return "(picture)";
             }
         }

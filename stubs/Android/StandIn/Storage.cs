@@ -1,6 +1,6 @@
 // Stand-in for the phone's storage layout: $NORRANEX_DEVICE_DIR (default
-// $HOME/.norranex-phone) holds data/ (the app's private folder, HOME), files/<type> (the app's
-// external files) and sdcard/ (external storage). stubs/Device sets these up before the app runs.
+// $HOME/.norranex-phone) holds data/ (the app's private folder, HOME) and files/<type> (the
+// app's external files). stubs/Device sets these up before the app runs.
 using System;
 using System.IO;
 
