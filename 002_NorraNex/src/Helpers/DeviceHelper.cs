@@ -28,6 +28,15 @@ namespace NorraNex.Helpers
             }
         }
 
+        // Starts a software scan with the laser of a supported handheld; the code comes back as the
+        // "ScanBarcode" message. False on any other phone, which scans with the camera page.
+        public static bool StartLaserScan()
+        {
+            var scanner = SupportsScannerModel ? Xamarin.Forms.DependencyService.Get<IScanner>() : null;
+            scanner?.Scan(true);
+            return scanner != null;
+        }
+
         // indicates whether the current device has a scanner we know how to communicate with
         // regardless of the model.  if the model number is supported, this will be overriden as true
         public static bool SupportsScannerBrand

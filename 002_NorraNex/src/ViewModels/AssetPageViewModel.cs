@@ -239,16 +239,10 @@ namespace NorraNex.ViewModels
             }
         }
 
-        /// <summary>
-        /// A supported handheld scans with its laser; the code comes back as the ScanBarcode
-        /// message. Any other phone scans with the camera page.
-        /// </summary>
         private void OnScanTap()
         {
-            var scanner = DeviceHelper.SupportsScannerModel ? DependencyService.Get<IScanner>() : null;
-            if (scanner != null)
+            if (DeviceHelper.StartLaserScan())
             {
-                scanner.Scan(true);
                 return;
             }
 

@@ -328,12 +328,8 @@ namespace NorraNex.ViewModels
         {
             LogHelper.LogEvent(CALVITORNamedConstants.AssetListScanner, "AssetListScanner", "Asset list scanner used");
 
-            // A supported handheld scans with its laser; the code comes back as the ScanBarcode
-            // message. Any other phone scans with the camera page.
-            var scanner = DeviceHelper.SupportsScannerModel ? DependencyService.Get<IScanner>() : null;
-            if (scanner != null)
+            if (DeviceHelper.StartLaserScan())
             {
-                scanner.Scan(true);
                 return;
             }
 
