@@ -184,7 +184,7 @@ namespace Microsoft.Graph
         public async Task<TPage> GetAsync()
         {
             var response = await client.SendAsync<CollectionResponse>(HttpMethod.Get, url);
-            return new DriveItemPage(response?.Value) as TPage;
+            return new DriveItemPage(response, client) as TPage;
         }
 
         /// <summary>Creates a child item (a folder) in this collection.</summary>

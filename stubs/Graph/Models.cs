@@ -103,17 +103,42 @@ namespace Microsoft.Graph
         public System.Net.HttpStatusCode StatusCode { get; }
     }
 
-    public interface IDriveItemChildrenCollectionPage : IList<DriveItem> { }
-    public interface IDriveSharedWithMeCollectionPage : IList<DriveItem> { }
+    /// <summary>One page of a collection; NextPageRequest is null on the last page.</summary>
+    public interface IDriveItemChildrenCollectionPage : IList<DriveItem>
+    {
+        CollectionRequest<IDriveItemChildrenCollectionPage> NextPageRequest { get; }
+    }
+
+    public interface IDriveSharedWithMeCollectionPage : IList<DriveItem>
+    {
+        CollectionRequest<IDriveSharedWithMeCollectionPage> NextPageRequest { get; }
+    }
 
     class DriveItemPage : List<DriveItem>, IDriveItemChildrenCollectionPage, IDriveSharedWithMeCollectionPage
     {
-        public DriveItemPage(IEnumerable<DriveItem> items) : base(items ?? new DriveItem[0]) { }
+        readonly string nextLink;
+        readonly GraphServiceClient client;
+
+        public DriveItemPage(CollectionResponse response, GraphServiceClient client) : base(response?.Value ?? new List<DriveItem>())
+        {
+            nextLink = response?.NextLink;
+            this.client = client;
+        }
+
+        CollectionRequest<IDriveItemChildrenCollectionPage> IDriveItemChildrenCollectionPage.NextPageRequest => Next<IDriveItemChildrenCollectionPage>();
+
+        CollectionRequest<IDriveSharedWithMeCollectionPage> IDriveSharedWithMeCollectionPage.NextPageRequest => Next<IDriveSharedWithMeCollectionPage>();
+
+        CollectionRequest<TPage> Next<TPage>() where TPage : class, IList<DriveItem> =>
+            nextLink == null ? null : new CollectionRequest<TPage>(nextLink, client);
     }
 
     class CollectionResponse
     {
         public List<DriveItem> Value { get; set; }
+
+        [JsonProperty("@odata.nextLink")]
+        public string NextLink { get; set; }
     }
 
     class ErrorResponse

@@ -2,6 +2,8 @@
 // server for the drive calls that OneDriveFileHelper makes through Microsoft.Graph 4.x, under
 // <server>/v1.0/. The bearer token "norranex.<user>" says who asks; that user's drive is the
 // folder <data>/<user>, made empty on first use. Upload sessions take ranged PUTs at /upload/<id>.
+// Collections (children, sharedWithMe) come a page of 200 at a time, as Graph's do, each page but
+// the last with an @odata.nextLink to the next.
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Text.Json;
@@ -156,7 +158,7 @@ internal sealed class Graph
 
         if (Regex.IsMatch(tail, @"^/(microsoft\.graph\.)?sharedWithMe(\(\))?$", RegexOptions.IgnoreCase))
         {
-            return Json(SharedWithMe(me));
+            return Json(Page(req, SharedWithMe(me)));
         }
 
         string baseRel, after;
@@ -232,7 +234,7 @@ internal sealed class Graph
 
                 return Results.NoContent();
             case ("children", "GET"):
-                return Json(new JsonObject { ["value"] = new JsonArray(store.Children(owner, rel).Select(c => (JsonNode)store.Item(owner, c)).ToArray()) });
+                return Json(Page(req, store.Children(owner, rel).Select(c => (JsonNode)store.Item(owner, c))));
             case ("children", "POST"):
                 return await CreateFolder(req, owner, rel);
             case ("content", "GET"):
@@ -301,9 +303,25 @@ internal sealed class Graph
         return Json(store.Item(owner, rel), 201);
     }
 
-    private JsonObject SharedWithMe(string me)
+    private const int PageSize = 200;
+
+    /// <summary>The page that $skiptoken (an item count) starts, with the link to the next one.</summary>
+    private static JsonObject Page(HttpRequest req, IEnumerable<JsonNode> items)
     {
-        var list = new JsonArray();
+        int.TryParse(req.Query["$skiptoken"], out var skip);
+        var all = items.ToList();
+        var page = new JsonObject { ["value"] = new JsonArray(all.Skip(skip).Take(PageSize).ToArray()) };
+        if (skip + PageSize < all.Count)
+        {
+            page["@odata.nextLink"] = $"{req.Scheme}://{req.Host}{req.PathBase}{req.Path}?$skiptoken={skip + PageSize}";
+        }
+
+        return page;
+    }
+
+    private List<JsonNode> SharedWithMe(string me)
+    {
+        var list = new List<JsonNode>();
         foreach (var owner in store.Users().Where(u => u != me))
         {
             foreach (var share in store.Shares(owner).Where(s => s.With.Contains(me, StringComparer.OrdinalIgnoreCase)))
@@ -326,7 +344,7 @@ internal sealed class Graph
             }
         }
 
-        return new JsonObject { ["value"] = list };
+        return list;
     }
 
     private static JsonObject SessionStatus(Session s) => new JsonObject

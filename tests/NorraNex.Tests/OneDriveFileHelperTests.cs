@@ -101,6 +101,46 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public async Task ListingsLongerThanAPageAreReadToTheEnd()
+        {
+            // Graph pages 200 items: alice gets a folder of 201 files; bob shares 200 other folders
+            // before his inventory folder, which holds 200 folders named before Prepared.
+            var many = Directory.CreateDirectory(Path.Combine(s.Drive, "alice@contoso.com", "Many")).FullName;
+            var bob = Path.Combine(s.Drive, "bob@contoso.com");
+            var shares = Path.Combine(bob, ".shared");
+            var sharedBefore = File.ReadAllText(shares);
+            var names = Enumerable.Range(0, 200).Select(i => "A" + i.ToString("000")).ToList();
+            try
+            {
+                foreach (var name in names.Append("A200"))
+                    File.WriteAllText(Path.Combine(many, name), "");
+                foreach (var name in names)
+                {
+                    Directory.CreateDirectory(Path.Combine(bob, name));
+                    Directory.CreateDirectory(Path.Combine(bob, App.OneDriveInventoryFolder, name));
+                }
+                File.WriteAllText(shares, string.Concat(names.Select(n => n + ": alice@contoso.com\n")) + sharedBefore);
+
+                var folder = await helper.GetDriveItemMetadataByPathAsync("Many");
+                Assert.Equal(201, (await helper.GetFilesAsync(folder.Id)).Count);
+                Assert.Equal(new[] { "Bob" }, await helper.GetSharedWithMeFolderOwnersAsync(App.OneDriveInventoryFolder));
+                var prepared = await helper.GetSharedWithMeDriveItemMetadataAsync("Bob", App.OneDriveInventoryFolder, App.OneDriveInventoryPreparedFolder);
+                Assert.Equal(App.OneDriveInventoryPreparedFolder, prepared.FileName);
+                Assert.Equal(201, (await helper.GetSharedWithMeFilesAsync(prepared.DriveId, prepared.ParentId)).Count);
+            }
+            finally
+            {
+                File.WriteAllText(shares, sharedBefore);
+                Directory.Delete(many, true);
+                foreach (var name in names)
+                {
+                    Directory.Delete(Path.Combine(bob, name));
+                    Directory.Delete(Path.Combine(bob, App.OneDriveInventoryFolder, name));
+                }
+            }
+        }
+
+        [Fact]
         public async Task AMissingItemIsTheResourceCouldNotBeFoundError()
         {
             var error = await Assert.ThrowsAsync<ServiceException>(() => helper.GetDriveItemMetadataByPathAsync("Missing/" + App.OneDriveInventoryPreparedFolder));

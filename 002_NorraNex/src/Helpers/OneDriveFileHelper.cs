@@ -72,7 +72,11 @@ namespace NorraNex.Helpers
             catch (Microsoft.Graph.ServiceException e)
             {
                 System.Console.WriteLine(e.Message);
-                Debugger.Break();
+                // Stops only under a debugger; without one the error returns null as stated above.
+                if (Debugger.IsAttached)
+                {
+                    Debugger.Break();
+                }
             }
             catch (Exception)
             {
@@ -160,30 +164,35 @@ namespace NorraNex.Helpers
             {
                 IDriveItemChildrenCollectionPage dataFiles = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.Items[folderId].Children.Request().GetAsync();
 
-                foreach (DriveItem dataFile in dataFiles)
+                // Graph returns the children a page at a time; each next page is read in turn.
+                while (dataFiles != null)
                 {
-                    string name = dataFile.Name;
+                    foreach (DriveItem dataFile in dataFiles)
+                    {
+                        string name = dataFile.Name;
 
-                    if (dataFile.Folder == null)
-                    {
-                        dataFileList.Add(new OneDriveFileItem
+                        if (dataFile.Folder == null)
                         {
-                            Id = dataFile.Id,
-                            FileName = dataFile.Name == null ? "" : dataFile.Name,
-                            Description = dataFile.Description,
-                            IsFolder = false
-                        });
-                    }
-                    else
-                    {
-                        dataFileList.Add(new OneDriveFileItem
+                            dataFileList.Add(new OneDriveFileItem
+                            {
+                                Id = dataFile.Id,
+                                FileName = dataFile.Name == null ? "" : dataFile.Name,
+                                Description = dataFile.Description,
+                                IsFolder = false
+                            });
+                        }
+                        else
                         {
-                            Id = dataFile.Id,
-                            FileName = dataFile.Name == null ? "" : dataFile.Name,
-                            Description = dataFile.Description,
-                            IsFolder = true
-                        });
+                            dataFileList.Add(new OneDriveFileItem
+                            {
+                                Id = dataFile.Id,
+                                FileName = dataFile.Name == null ? "" : dataFile.Name,
+                                Description = dataFile.Description,
+                                IsFolder = true
+                            });
+                        }
                     }
+                    dataFiles = dataFiles.NextPageRequest == null ? null : await dataFiles.NextPageRequest.GetAsync();
                 }
                 return dataFileList;
             }
@@ -522,24 +531,29 @@ namespace NorraNex.Helpers
             try
             {
                 IDriveSharedWithMeCollectionPage sharedDriverItems = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.SharedWithMe().Request().GetAsync();
-                foreach (DriveItem folder in sharedDriverItems)
+                // Graph returns the shared items a page at a time; each next page is read in turn.
+                while (sharedDriverItems != null)
                 {
-                    if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
+                    foreach (DriveItem folder in sharedDriverItems)
                     {
-                        string owner = string.Empty;
-                        if (folder.RemoteItem.CreatedBy != null && folder.RemoteItem.CreatedBy.User != null)
+                        if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            owner = folder.RemoteItem.CreatedBy.User.DisplayName;
-                        }
-                        else if (folder.RemoteItem.LastModifiedBy != null && folder.RemoteItem.LastModifiedBy.User != null)
-                        {
-                            owner = folder.RemoteItem.LastModifiedBy.User.DisplayName;
-                        }
-                        if (!string.IsNullOrEmpty(owner))
-                        {
-                            owners.Add(owner);
+                            string owner = string.Empty;
+                            if (folder.RemoteItem.CreatedBy != null && folder.RemoteItem.CreatedBy.User != null)
+                            {
+                                owner = folder.RemoteItem.CreatedBy.User.DisplayName;
+                            }
+                            else if (folder.RemoteItem.LastModifiedBy != null && folder.RemoteItem.LastModifiedBy.User != null)
+                            {
+                                owner = folder.RemoteItem.LastModifiedBy.User.DisplayName;
+                            }
+                            if (!string.IsNullOrEmpty(owner))
+                            {
+                                owners.Add(owner);
+                            }
                         }
                     }
+                    sharedDriverItems = sharedDriverItems.NextPageRequest == null ? null : await sharedDriverItems.NextPageRequest.GetAsync();
                 }
             }
             catch (Exception)
@@ -597,47 +611,57 @@ namespace NorraNex.Helpers
             try
             {
                 IDriveSharedWithMeCollectionPage sharedDriverItems = await graphClient.Me.Drive.SharedWithMe().Request().GetAsync();
-                foreach (DriveItem folder in sharedDriverItems)
+                // Graph returns the shared items a page at a time; each next page is read in turn.
+                while (sharedDriverItems != null)
                 {
-                    if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
+                    foreach (DriveItem folder in sharedDriverItems)
                     {
-                        string owner = string.Empty;
-                        if (folder.RemoteItem.CreatedBy != null && folder.RemoteItem.CreatedBy.User != null)
+                        if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            owner = folder.RemoteItem.CreatedBy.User.DisplayName;
-                        }
-                        else if (folder.RemoteItem.LastModifiedBy != null && folder.RemoteItem.LastModifiedBy.User != null)
-                        {
-                            owner = folder.RemoteItem.LastModifiedBy.User.DisplayName;
-                        }
-
-                        if (string.IsNullOrEmpty(selectedOwner) || string.Compare(selectedOwner, owner, StringComparison.OrdinalIgnoreCase) == 0)
-                        {
-                            // Children are read from the sharer's drive, found through the remote
-                            // item's parent reference. That drive id is copied into the result so
-                            // later calls can address Drives[DriveId].
-                            IDriveItemChildrenCollectionPage subFolderDriveItems = await graphClient.Drives[folder.RemoteItem.ParentReference.DriveId].Items[folder.RemoteItem.Id].Children.Request().GetAsync();
-                            foreach (DriveItem subFolder in subFolderDriveItems)
+                            string owner = string.Empty;
+                            if (folder.RemoteItem.CreatedBy != null && folder.RemoteItem.CreatedBy.User != null)
                             {
-                                // Unlike the folder name, the subfolder name is compared
-                                // case-sensitively.
-                                if (string.Compare(subFolderName, subFolder.Name) == 0)
+                                owner = folder.RemoteItem.CreatedBy.User.DisplayName;
+                            }
+                            else if (folder.RemoteItem.LastModifiedBy != null && folder.RemoteItem.LastModifiedBy.User != null)
+                            {
+                                owner = folder.RemoteItem.LastModifiedBy.User.DisplayName;
+                            }
+
+                            if (string.IsNullOrEmpty(selectedOwner) || string.Compare(selectedOwner, owner, StringComparison.OrdinalIgnoreCase) == 0)
+                            {
+                                // Children are read from the sharer's drive, found through the remote
+                                // item's parent reference. That drive id is copied into the result so
+                                // later calls can address Drives[DriveId].
+                                IDriveItemChildrenCollectionPage subFolderDriveItems = await graphClient.Drives[folder.RemoteItem.ParentReference.DriveId].Items[folder.RemoteItem.Id].Children.Request().GetAsync();
+                                // The children come a page at a time as well.
+                                while (subFolderDriveItems != null)
                                 {
-                                    OneDriveFileItem item = new OneDriveFileItem
+                                    foreach (DriveItem subFolder in subFolderDriveItems)
                                     {
-                                        Id = subFolder.Id,
-                                        FileName = subFolder.Name,
-                                        Description = Convert.ToString(subFolder.CreatedDateTime),
-                                        IsFolder = subFolder.Folder != null,
-                                        ParentId = subFolder.ParentReference.Id,
-                                        DriveId = folder.RemoteItem.ParentReference.DriveId,
-                                        IsSharedWithMe = true
-                                    };
-                                    return item;
+                                        // Unlike the folder name, the subfolder name is compared
+                                        // case-sensitively.
+                                        if (string.Compare(subFolderName, subFolder.Name) == 0)
+                                        {
+                                            OneDriveFileItem item = new OneDriveFileItem
+                                            {
+                                                Id = subFolder.Id,
+                                                FileName = subFolder.Name,
+                                                Description = Convert.ToString(subFolder.CreatedDateTime),
+                                                IsFolder = subFolder.Folder != null,
+                                                ParentId = subFolder.ParentReference.Id,
+                                                DriveId = folder.RemoteItem.ParentReference.DriveId,
+                                                IsSharedWithMe = true
+                                            };
+                                            return item;
+                                        }
+                                    }
+                                    subFolderDriveItems = subFolderDriveItems.NextPageRequest == null ? null : await subFolderDriveItems.NextPageRequest.GetAsync();
                                 }
                             }
                         }
                     }
+                    sharedDriverItems = sharedDriverItems.NextPageRequest == null ? null : await sharedDriverItems.NextPageRequest.GetAsync();
                 }
 
             }
@@ -664,34 +688,39 @@ namespace NorraNex.Helpers
             {
                 IDriveItemChildrenCollectionPage dataFiles = await AuthenticationHelper.GetAuthenticatedClient().Drives[parentDriveId].Items[folderId].Children.Request().GetAsync();
 
-                foreach (DriveItem dataFile in dataFiles)
+                // Graph returns the children a page at a time; each next page is read in turn.
+                while (dataFiles != null)
                 {
-                    string name = dataFile.Name;
+                    foreach (DriveItem dataFile in dataFiles)
+                    {
+                        string name = dataFile.Name;
 
-                    if (dataFile.Folder == null)
-                    {
-                        dataFileList.Add(new OneDriveFileItem
+                        if (dataFile.Folder == null)
                         {
-                            Id = dataFile.Id,
-                            FileName = dataFile.Name == null ? "" : dataFile.Name,
-                            Description = dataFile.Description,
-                            IsFolder = false,
-                            DriveId = parentDriveId,
-                            IsSharedWithMe = true
-                        });
-                    }
-                    else
-                    {
-                        dataFileList.Add(new OneDriveFileItem
+                            dataFileList.Add(new OneDriveFileItem
+                            {
+                                Id = dataFile.Id,
+                                FileName = dataFile.Name == null ? "" : dataFile.Name,
+                                Description = dataFile.Description,
+                                IsFolder = false,
+                                DriveId = parentDriveId,
+                                IsSharedWithMe = true
+                            });
+                        }
+                        else
                         {
-                            Id = dataFile.Id,
-                            FileName = dataFile.Name == null ? "" : dataFile.Name,
-                            Description = dataFile.Description,
-                            IsFolder = true,
-                            DriveId = parentDriveId,
-                            IsSharedWithMe = true
-                        });
+                            dataFileList.Add(new OneDriveFileItem
+                            {
+                                Id = dataFile.Id,
+                                FileName = dataFile.Name == null ? "" : dataFile.Name,
+                                Description = dataFile.Description,
+                                IsFolder = true,
+                                DriveId = parentDriveId,
+                                IsSharedWithMe = true
+                            });
+                        }
                     }
+                    dataFiles = dataFiles.NextPageRequest == null ? null : await dataFiles.NextPageRequest.GetAsync();
                 }
                 return dataFileList;
             }
