@@ -59,6 +59,24 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public void ASaveThatFailsSaysSoAndKeepsTheStoredValues()
+        {
+            s.Run("tap Laptop 14in", "type Description Laptop 15in");
+
+            // Another connection holds the database's write lock, so the update cannot go through.
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(s.DeviceDir, "data", "SQLiteEx.db3")))
+            {
+                db.Execute("BEGIN IMMEDIATE");
+                var saved = s.Run("tap Save");
+                Assert.Contains("Unable to save the asset.", saved);
+                Assert.DoesNotContain("Asset saved successfully.", saved);
+                db.Execute("ROLLBACK");
+            }
+
+            Assert.Contains("Laptop 14in", s.Run("answer OK", "back"));
+        }
+
+        [Fact]
         public void FieldsHoldToTheirTextNumericAndDateMasks()
         {
             s.Run("tap Add Asset");

@@ -127,6 +127,35 @@ namespace NorraNex.Tests
         }
 
         [Fact]
+        public void ADownloadThatLosesTheConnectionSaysSo()
+        {
+            using var s = new PhoneSession().SignedIn();
+            Assert.Contains("HeadOffice", s.Run("menu", "tap Download Inventory"));
+            s.Server.App.StopAsync().Wait();
+            Assert.Contains("Unable to download the inventory file", s.Run("tap HeadOffice", "answer Download"));
+        }
+
+        [Fact]
+        public void ADeleteThatFailsKeepsTheInventoryAndItsPhotos()
+        {
+            using var s = new PhoneSession().SignedIn();
+            s.Download("HeadOffice");
+            var photos = Directory.CreateDirectory(Path.Combine(s.DeviceDir, "files", "Pictures", "Inventory-1")).FullName;
+            File.WriteAllText(Path.Combine(photos, "1.jpg"), "jpg");
+
+            // Another connection holds the database's write lock, so the delete cannot go through.
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(s.DeviceDir, "data", "SQLiteEx.db3")))
+            {
+                db.Execute("BEGIN IMMEDIATE");
+                Assert.Contains("Unable to delete the inventory", s.Run("tap icon_permanent_delete_3_x.png", "answer Delete"));
+                db.Execute("ROLLBACK");
+            }
+
+            Assert.Contains("HeadOffice | 32 assets", s.Run("answer OK", "pull"));
+            Assert.True(File.Exists(Path.Combine(photos, "1.jpg")));
+        }
+
+        [Fact]
         public void DownloadOfADuplicateNameIsRefused()
         {
             using var s = new PhoneSession().SignedIn();

@@ -91,6 +91,14 @@ namespace NorraNex.Tests
             Assert.Contains("\"Select Shared Folder Owner\": Bob", settings);
             Assert.Contains("[11] switch: off", settings);
 
+            // Opened offline, Settings cannot read the owners; the shared-folder choice stays.
+            Environment.SetEnvironmentVariable("NORRANEX_OFFLINE", "1");
+            Assert.Contains("No Internet Connection", s.Run("menu", "tap Inventory List", "menu", "tap Settings"));
+            Environment.SetEnvironmentVariable("NORRANEX_OFFLINE", null);
+            s.Run("answer OK");
+            s.Start();
+            Assert.Contains("[6] switch: on", s.Run("menu", "tap Settings"));
+
             settings = s.Run("tap Sign Out");
             Assert.Contains("Sign In", settings);
             Assert.DoesNotContain("alice@contoso.com", settings);

@@ -225,13 +225,12 @@ namespace NorraNex.Helpers
                 TokenForUser = null;
                 AccountStoreHelper.DeleteCredentials();
 
-                // these values are invalid from this user session so remove
+                // these values are invalid from this user session so remove; a value never stored
+                // leaves the result as the sign-out gave it.
                 if (success)
                 {
-                    // The result is overwritten, so it reports only whether "SelectedOwner" was
-                    // removed.
-                    success = Application.Current.Properties.Remove("IsUseSharedFolder");
-                    success = Application.Current.Properties.Remove("SelectedOwner");
+                    Application.Current.Properties.Remove("IsUseSharedFolder");
+                    Application.Current.Properties.Remove("SelectedOwner");
                 }
             }
             catch

@@ -224,15 +224,16 @@ namespace NorraNex.Services
         /// <summary>
         /// An id above zero means the row exists and is updated; otherwise it is inserted. The new
         /// id is read with last_insert_rowid, so no other insert on this connection may happen in
-        /// between. Returns 0 when the insert fails.
+        /// between. Returns 0 when the update or insert fails.
         /// </summary>
         public int SaveInventory(Inventory inventory)
         {
             if (inventory.InventoryId > 0)
             {
-                Update(inventory);
-
-                return inventory.InventoryId;
+                if (Update(inventory) > 0)
+                {
+                    return inventory.InventoryId;
+                }
             }
             else
             {
@@ -250,18 +251,27 @@ namespace NorraNex.Services
             return Delete(inventory);
         }
 
-        //Delete all Assets and Fields associated with the specified InventoryId
+        //Delete all Assets and Fields associated with the specified InventoryId; a statement that
+        //fails rolls all of them back and returns false
         public bool DeleteInventory(int inventoryId)
         {
             dbConn.BeginTransaction();
 
-            ExecuteScalar<int>(string.Format("Delete from [Asset] Where InventoryId = {0}", inventoryId));
-            ExecuteScalar<int>(string.Format("Delete from [Selection] Where InventoryId = {0}", inventoryId));
-            ExecuteScalar<int>(string.Format("Delete from [LevelFieldValue] Where InventoryId = {0}", inventoryId));
-            ExecuteScalar<int>(string.Format("Delete from [Field] Where InventoryId = {0}", inventoryId));
-            ExecuteScalar<int>(string.Format("Delete from [Inventory] Where InventoryId = {0}", inventoryId));
+            try
+            {
+                dbConn.Execute(string.Format("Delete from [Asset] Where InventoryId = {0}", inventoryId));
+                dbConn.Execute(string.Format("Delete from [Selection] Where InventoryId = {0}", inventoryId));
+                dbConn.Execute(string.Format("Delete from [LevelFieldValue] Where InventoryId = {0}", inventoryId));
+                dbConn.Execute(string.Format("Delete from [Field] Where InventoryId = {0}", inventoryId));
+                dbConn.Execute(string.Format("Delete from [Inventory] Where InventoryId = {0}", inventoryId));
 
-            dbConn.Commit();
+                dbConn.Commit();
+            }
+            catch (Exception)
+            {
+                dbConn.Rollback();
+                return false;
+            }
 
             return true;
         }
@@ -329,9 +339,10 @@ namespace NorraNex.Services
         {
             if (asset.AssetId > 0)
             {
-                Update(asset);
-
-                return asset.AssetId;
+                if (Update(asset) > 0)
+                {
+                    return asset.AssetId;
+                }
             }
             else
             {

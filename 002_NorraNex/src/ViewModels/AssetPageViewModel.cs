@@ -280,7 +280,12 @@ namespace NorraNex.ViewModels
 
             _asset.Status = AssetStatus.TranslateEnumToName(Status);
             _asset.LastUpdated = DateTime.Now;
-            App.DAUtil.SaveAsset(_asset);
+            if (App.DAUtil.SaveAsset(_asset) == 0)
+            {
+                await _dialogService.DisplayAlertAsync("Save Asset", "Unable to save the asset. Please try again.", "OK");
+                return;
+            }
+
             MessagingCenter.Send(this, "saved");
         }
 

@@ -203,8 +203,8 @@ namespace NorraNex.ViewModels
         }
 
         /// <summary>
-        /// Only ServiceException is caught, so any other exception thrown while loading escapes
-        /// this async void handler with IsBusy still true.
+        /// Async void because it is bound to a Command; every exception is caught here, a service
+        /// error shown with its message.
         /// </summary>
         public async void OnFileSelectedCommand(OneDriveInventoryItem fileitem)
         {
@@ -261,6 +261,12 @@ namespace NorraNex.ViewModels
                 await Application.Current.MainPage.DisplayAlert("Error", "We could not get the file: " + (serviceEx.Error?.Message ?? "No error message returned."), "OK");
                 LogHelper.LogEvent(CALVITORNamedConstants.ExceptionODService, "OnFileSelectedCommand", serviceEx.Message);
                 return;
+            }
+            catch (Exception ex)
+            {
+                IsBusy = false;
+                await _dialogService.DisplayAlertAsync("Error", "Unable to download the inventory file. Please try again.", "OK");
+                LogHelper.LogEvent(CALVITORNamedConstants.ExceptionUnexpected, "OnFileSelectedCommand", ex.Message);
             }
         }
 

@@ -129,7 +129,13 @@ namespace NorraNex.ViewModels
                 return;
             }
 
-            App.DAUtil.DeleteInventory(item.InventoryId);
+            // The photos go only with the inventory: a delete that failed keeps both.
+            if (!App.DAUtil.DeleteInventory(item.InventoryId))
+            {
+                await _dialogService.DisplayAlertAsync("Delete Inventory", "Unable to delete the inventory. Please try again.", "OK");
+                return;
+            }
+
             DependencyService.Get<IInventoryFileOperations>().DeleteInventoryImageFolder(item.InventoryId);
             LogHelper.LogEvent(CALVITORNamedConstants.InventoryDeleted, "InventoryDeleted", "Inventory was deleted");
 

@@ -26,6 +26,12 @@ namespace NorraNex.ViewModels
 
         private OneDriveFileHelper _fileHelper = new OneDriveFileHelper();
 
+        /// <summary>
+        /// True once the owners have been read from OneDrive; until then an empty Owners says
+        /// nothing of them.
+        /// </summary>
+        private bool _ownersLoaded = false;
+
         public string SignInUserLabel
         {
             get => _signInUserLabel;
@@ -232,6 +238,7 @@ namespace NorraNex.ViewModels
 
                 // Get available Owners for the Shared Folders
                 Owners = await _fileHelper.GetSharedWithMeFolderOwnersAsync(App.OneDriveInventoryFolder);
+                _ownersLoaded = true;
 
                 IsBusy = false;
             }
@@ -253,9 +260,13 @@ namespace NorraNex.ViewModels
                 else
                 {
                     // With no shared owners, shared-folder use is forced off. That assignment also
-                    // saves and logs.
+                    // saves and logs. Owners never read (offline, or the sign-in declined) leave the
+                    // stored choice as it is.
                     IsSharedFolderSettingsVisible = false;
-                    IsUseSharedFolder = false;
+                    if (_ownersLoaded)
+                    {
+                        IsUseSharedFolder = false;
+                    }
                 }
             }
             else
