@@ -369,9 +369,7 @@ namespace NorraNex.Services
 
             if (asset != null)
             {
-                Delete(asset);
-
-                return true;
+                return Delete(asset) > 0;
             }
 
             return false;
