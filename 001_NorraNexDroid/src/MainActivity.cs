@@ -34,10 +34,10 @@ namespace NorraNex.Droid
             "Unitech"
         };
 
+        ScanReceiver scanReceiver = null;
+
         protected override void OnCreate(Bundle bundle)
         {
-            ScanReceiver scanReceiver = null;
-
             TabLayoutResource = Resource.Layout.Tabbar;
             ToolbarResource = Resource.Layout.Toolbar;
 
@@ -106,8 +106,7 @@ namespace NorraNex.Droid
                         if (intentFilterData != null)
                         {
                             // The receiver is registered on the application context, so it
-                            // outlives this activity. Each OnCreate registers another receiver and
-                            // none is ever unregistered.
+                            // outlives this activity until OnDestroy unregisters it.
                             Android.App.Application.Context.RegisterReceiver(scanReceiver, intentFilterScan);
                             Android.App.Application.Context.RegisterReceiver(scanReceiver, intentFilterData);
 
@@ -136,6 +135,13 @@ namespace NorraNex.Droid
             {
                 throw;
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            if (scanReceiver != null)
+                Android.App.Application.Context.UnregisterReceiver(scanReceiver);
+            base.OnDestroy();
         }
 
         protected bool IsSupportedManufacturer

@@ -14,6 +14,7 @@
 //   date YYYY-MM-DD  the open date picker: picks the date, OK
 //   camera CODE      the camera of the scanner view on screen sees a barcode
 //   laser CODE       the Unitech scan service reads a barcode (a broadcast to its receivers)
+//   launch           the app's icon, once the app is closed: starts it again in the same process
 // Elements are found by what the screen shows (exactly, else as part of it, case-insensitive)
 // or by the number printed beside them. Each returns an error to print, or null.
 using System;
@@ -58,6 +59,11 @@ namespace NorraNex.Device
                     return Popups.Top?.SetDate(date) == true ? null : "no date picker is open";
                 case "laser":
                     return Laser(argument);
+                case "launch":
+                    if (Android.App.Activity.Current != null)
+                        return "the app is running";
+                    Phone.Launch(Android.App.Application.Instance);
+                    return null;
             }
 
             if (Screen.AlertOpen)

@@ -85,7 +85,14 @@ namespace NorraNex.Device
                 ? (Android.App.Application)constructor.Invoke(new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer })
                 : (Android.App.Application)Activator.CreateInstance(applicationType);
             application.OnCreate();
-            var launcher = types.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            Launch(application);
+        }
+
+        // The person taps the app's icon: Android starts its MainLauncher activity in the app's
+        // process (started once, by Boot).
+        internal static void Launch(Android.App.Application application)
+        {
+            var launcher = application.GetType().Assembly.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             application.StartActivity(launcher);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace NorraNex.Tests
@@ -135,6 +136,28 @@ namespace NorraNex.Tests
             var again = s.Run("tap HeadOffice", "tap Level Tracking Fields");
             Assert.Contains(": HQ North", again);
             Assert.Contains(": 305", again);
+        }
+
+        [Fact]
+        public void ALaserScanAfterTheAppIsClosedAndOpenedAgainIsHandledOnce()
+        {
+            using var s = new PhoneSession();
+            try
+            {
+                Environment.SetEnvironmentVariable("NORRANEX_MANUFACTURER", "Unitech");
+                Environment.SetEnvironmentVariable("NORRANEX_MODEL", "PA760");
+                OpenAssetList(s);
+                Assert.Contains("the app is not running", s.Run("back", "back"));
+                s.Run("launch", "tap HeadOffice", "tap scan.png");
+                var asset = s.Run("laser 100003");
+                Assert.Single(Regex.Matches(asset, "sound: found.mp3"));
+                Assert.Contains("== Edit Asset ==", asset);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORRANEX_MANUFACTURER", null);
+                Environment.SetEnvironmentVariable("NORRANEX_MODEL", null);
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android (Android.Content, Android.Content.PM, Android.Content.Res):
 // contexts, intents, broadcasts (sent to every receiver registered for the action, on the main
-// thread), the app's external files folders and its packaged Assets/ folder.
+// thread, until it is unregistered), the app's external files folders and its packaged Assets/
+// folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,14 @@ namespace Android.Content
             lock (receivers)
                 receivers.Add((receiver, filter, this));
             return null;
+        }
+
+        // Ends every registration of the receiver on this context; Android throws when there is none.
+        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (receivers)
+                if (receivers.RemoveAll(r => r.Receiver == receiver && r.Context == this) == 0)
+                    throw new ArgumentException("Receiver not registered: " + receiver);
         }
 
         // The phone's log shows each broadcast the app sends.
