@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -150,6 +151,22 @@ namespace NorraNex.Tests
 
             s.Run("type Room 305", "back", "tap Save", "answer OK", "back", "tap Laptop 14in");
             Assert.Contains("\"XXXXXXXXXX\": 305", s.Run("tap Level Tracking Fields"));
+        }
+
+        [Fact]
+        public void OnAGermanPhoneTheDatePickerOpensOnTheFieldsDateAndWritesThePickedOneInTheMask()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            try
+            {
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                Assert.Contains("date picker: 2016-03-13", s.Run("tap Laptop 14in", "arrow Acquired Date"));
+                Assert.Contains("\"99/99/9999\": 05/17/2020", s.Run("date 2020-05-17"));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
@@ -104,15 +105,16 @@ namespace NorraNex.Droid.Renderers
                         {
                             if (editText != null)
                             {
-                                editText.Text = pickedDate.ToString("MM/dd/yyyy");
+                                editText.Text = pickedDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                                 editText.SetSelection(editText.Text.Length);
                             }
                         };
 
 
-                        // When parsing fails, curDate is set to MinValue, which the next check
-                        // turns into today.
-                        DateTime.TryParse(editText.Text, out curDate);
+                        // The text is read month-first, as the callback above writes it, whatever
+                        // the phone's culture. When parsing fails, curDate is set to MinValue,
+                        // which the next check turns into today.
+                        DateTime.TryParseExact(editText.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out curDate);
                         if (curDate == DateTime.MinValue)
                         {
                             curDate = DateTime.Now;
