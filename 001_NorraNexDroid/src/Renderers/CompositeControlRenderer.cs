@@ -45,7 +45,7 @@ namespace NorraNex.Droid.Renderers
             if (e.OldElement != null)
             {
                 Control.Touch -= OnTouch;
-                Element.PropertyChanged -= Element_PropertyChanged;
+                e.OldElement.PropertyChanged -= Element_PropertyChanged;
             }
 
             if (e.NewElement != null)
@@ -58,8 +58,8 @@ namespace NorraNex.Droid.Renderers
             {
                 CompositeControl cc = (CompositeControl)this.Element;
 
-                // Provide a downarrow image on the right edge of the control
-                if (cc.ShowDropdown == true)
+                // Provide a downarrow image on the right edge of the control (none once detached)
+                if (cc?.ShowDropdown == true)
                 {
                     // The fixed number is a drawable resource id and has to match the generated
                     // Resource ids.
