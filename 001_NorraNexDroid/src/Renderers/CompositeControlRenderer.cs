@@ -61,9 +61,7 @@ namespace NorraNex.Droid.Renderers
                 // Provide a downarrow image on the right edge of the control (none once detached)
                 if (cc?.ShowDropdown == true)
                 {
-                    // The fixed number is a drawable resource id and has to match the generated
-                    // Resource ids.
-                    Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, 2131165334, 0);
+                    Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.arrow_drop_down, 0);
                 }
             }
         }
@@ -79,7 +77,7 @@ namespace NorraNex.Droid.Renderers
                 // Provide a downarrow image on the right edge of the control
                 if (cc.ShowDropdown == true)
                 {
-                    Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, 2131165334, 0);
+                    Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.arrow_drop_down, 0);
                 }
             }
         }
