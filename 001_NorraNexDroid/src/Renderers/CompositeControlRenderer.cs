@@ -90,10 +90,9 @@ namespace NorraNex.Droid.Renderers
             {
                 // Check if user touched the drop arrow
                 EditText editText = (EditText)Control;
-                // A touch counts as a tap on the arrow when its raw screen X lies within the end
-                // drawable's width of the view's right edge. This assumes a left-to-right layout
-                // and a view positioned at x 0.
-                if (cc.ShowDropdown == true && e.Event.RawX >= editText.Right - editText.GetCompoundDrawables()[2].Bounds.Width())
+                // A touch counts as a tap on the arrow when its X in the view lies within the end
+                // drawable's width of the view's right edge. This assumes a left-to-right layout.
+                if (cc.ShowDropdown == true && e.Event.GetX() >= editText.Width - editText.GetCompoundDrawables()[2].Bounds.Width())
                 {
                     // React to the click
                     if (cc.FieldType == "Date")

@@ -14,13 +14,9 @@ namespace Android.Views
 
         public Android.Content.Context Context { get; }
 
-        public int Left { get; internal set; }
-
         public int Width { get; internal set; }
 
         public int Height { get; internal set; }
-
-        public int Right => Left + Width;
 
         public event EventHandler<TouchEventArgs> Touch;
 
@@ -63,15 +59,18 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        internal MotionEvent(MotionEventActions action, float rawX)
+        readonly float x;
+
+        // x: from the view's left edge.
+        internal MotionEvent(MotionEventActions action, float x)
         {
             Action = action;
-            RawX = rawX;
+            this.x = x;
         }
 
         public MotionEventActions Action { get; }
 
-        public float RawX { get; }
+        public float GetX() => x;
     }
 }
 

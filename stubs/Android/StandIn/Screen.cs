@@ -369,7 +369,7 @@ namespace StandIn
                         {
                             entryItem.Type = value => { entry.Text = value; entry.SendCompleted(); };
                             if (NativeView(entry) is Android.Widget.EditText editText)
-                                entryItem.Arrow = () => editText.DispatchTouch(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, editText.Right));
+                                entryItem.Arrow = () => editText.DispatchTouch(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, editText.Width));
                         }
                         return;
                     case SearchBar searchBar:
