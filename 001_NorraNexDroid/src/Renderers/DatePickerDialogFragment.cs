@@ -10,7 +10,7 @@ namespace NorraNex.Droid.Renderers
 {
     /// <summary>
     /// Holds the initial date and the callback; the dialog it makes calls OnDateSet when a date is
-    /// set.
+    /// set. A fragment that Android re-creates has neither: it opens on today and sets nothing.
     /// </summary>
     public class DatePickerDialogFragment: AndroidX.Fragment.App.DialogFragment
     {
@@ -19,9 +19,13 @@ namespace NorraNex.Droid.Renderers
         private readonly Action<DateTime> _dateSetCallback;
 
         /// <summary>
-        /// The fragment has no parameterless constructor, so Android cannot recreate it after
-        /// process death or a configuration change.
+        /// Android re-creates the fragment after process death or a configuration change through
+        /// this parameterless constructor.
         /// </summary>
+        public DatePickerDialogFragment() : this(null, DateTime.Now, null)
+        {
+        }
+
         public DatePickerDialogFragment(Android.Content.Context context, DateTime date, Action<DateTime> dateSetCallback)
         {
             _context = context;
@@ -31,12 +35,12 @@ namespace NorraNex.Droid.Renderers
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            return new DatePickerDialog(_context, OnDateSet, _date.Year, _date.Month - 1, _date.Day);
+            return new DatePickerDialog(_context ?? Activity, OnDateSet, _date.Year, _date.Month - 1, _date.Day);
         }
 
         private void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs args)
         {
-            _dateSetCallback(args.Date);
+            _dateSetCallback?.Invoke(args.Date);
         }
     }
 }
