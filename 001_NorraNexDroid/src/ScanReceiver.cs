@@ -26,13 +26,14 @@ namespace NorraNex.Droid {
 
         public override void OnReceive(Context context, Intent i) {
             Bundle extras = i.Extras;
-            ICollection<string> keys = extras.KeySet();
+            // A broadcast without extras, such as a service start or close notice, has no keys.
+            ICollection<string> keys = extras?.KeySet() ?? new List<string>();
             Dictionary<string, string> dic = new Dictionary<string, string>();
 
-            // Each extra is copied as text into a local dictionary that is not used afterwards, so
-            // an extra with a null value throws here.
-            foreach (string key in extras.KeySet()) {
-                dic.Add(key, extras.Get(key).ToString());
+            // Each extra is copied as text (null for a null value) into a local dictionary that is
+            // not used afterwards.
+            foreach (string key in keys) {
+                dic.Add(key, extras.Get(key)?.ToString());
             }
 
 
