@@ -36,8 +36,8 @@ namespace NorraNex.Droid
         { 
             get
             {
-                // Blocking on .Result makes this getter synchronous. It can deadlock if the
-                // awaited storage call needs the thread that is calling it.
+                // Blocking on .Result makes this getter synchronous. GetAccounts does its lookup
+                // off the calling thread, so the block never waits for that thread.
                 List<Account> accounts = GetAccounts().Result;
                 Account account = accounts.FirstOrDefault();
 
@@ -47,7 +47,7 @@ namespace NorraNex.Droid
 
         private async Task<List<Account>> GetAccounts()
         {
-            List<Account> listAccount = await SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName);
+            List<Account> listAccount = await Task.Run(() => SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName)).ConfigureAwait(false);
             return listAccount;
         }
 
