@@ -39,8 +39,8 @@ namespace NorraNex.Droid {
         }
 
         /// <summary>
-        /// The flag is written before the merge runs, so a failure partway through leaves the
-        /// migration marked as done and it is never retried.
+        /// The flag is written only once the merged list is saved, so a failure partway through
+        /// leaves the migration to run again.
         /// </summary>
         public static async Task MigrateAllAccountsAsync(string serviceId, IEnumerable<Account> accountStoreAccounts) {
             var migrated = await SecureStorage.GetAsync(XamarinAuthAccountStoreMigratedKey + serviceId);
@@ -48,7 +48,6 @@ namespace NorraNex.Droid {
                 return;
             }
 
-            await SecureStorage.SetAsync(XamarinAuthAccountStoreMigratedKey + serviceId, XamarinAuthAccountStoreMigratedValue);
             var accounts = await FindAccountsForServiceAsync(serviceId);
 
             foreach (var account in accountStoreAccounts) {
@@ -60,6 +59,7 @@ namespace NorraNex.Droid {
             }
             var json = JsonConvert.SerializeObject(accounts);
             await SecureStorage.SetAsync(serviceId, json);
+            await SecureStorage.SetAsync(XamarinAuthAccountStoreMigratedKey + serviceId, XamarinAuthAccountStoreMigratedValue);
         }
 
         public static async Task DeleteAccountAsync(Account account, string serviceId) {
