@@ -63,6 +63,8 @@ namespace NorraNex.Droid
                 // The offset and length select this asset's slice inside the packaged asset file.
                 // The descriptor alone would point at the whole package.
                 mediaPlayer.SetDataSource(fileDescriptor.FileDescriptor, fileDescriptor.StartOffset, fileDescriptor.Length);
+                // The player keeps its own copy of the descriptor, so this one is closed now.
+                fileDescriptor.Close();
                 mediaPlayer.PrepareAsync();
             }
         }

@@ -204,5 +204,10 @@ namespace Android.Content.Res
         public long StartOffset { get; }
 
         public long Length { get; }
+
+        // Nothing is held open here: the descriptor is the file's path.
+        public void Close()
+        {
+        }
     }
 }
