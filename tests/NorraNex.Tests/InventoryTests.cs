@@ -127,11 +127,11 @@ namespace NorraNex.Tests
         }
 
         [Fact]
-        public void ADownloadThatLosesTheConnectionSaysSo()
+        public async System.Threading.Tasks.Task ADownloadThatLosesTheConnectionSaysSo()
         {
             using var s = new PhoneSession().SignedIn();
             Assert.Contains("HeadOffice", s.Run("menu", "tap Download Inventory"));
-            s.Server.App.StopAsync().Wait();
+            await s.Server.App.StopAsync();
             Assert.Contains("Unable to download the inventory file", s.Run("tap HeadOffice", "answer Download"));
         }
 
