@@ -57,12 +57,12 @@ namespace NorraNex.Services
         public static string HelpPeggAccessed => "help_pegg_accessed";
 
         // settings
-        public static string SettingsShaerdFoldersON => "settings_sharedfoldersON";
+        public static string SettingsSharedFoldersON => "settings_sharedfoldersON";
         /// <summary>
         /// ON and OFF are separate event names rather than one event with a value. The property
         /// names are used exactly as the settings page spells them.
         /// </summary>
-        public static string SettingsShaerdFoldersOFF => "settings_sharedfoldersOFF";
+        public static string SettingsSharedFoldersOFF => "settings_sharedfoldersOFF";
         public static string SettingsPlaySoundsON => "settings_playsoundsON";
         public static string SettingsPlaySoundsOFF => "settings_playsoundsOFF";
 

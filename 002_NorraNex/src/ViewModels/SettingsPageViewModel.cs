@@ -73,11 +73,11 @@ namespace NorraNex.ViewModels
                 SaveSettings();
                 if (value)
                 {
-                    LogHelper.LogEvent(CALVITORNamedConstants.SettingsShaerdFoldersON, "SettingsShaerdFoldersON", "Shared Folders was turned ON");
+                    LogHelper.LogEvent(CALVITORNamedConstants.SettingsSharedFoldersON, "SettingsShaerdFoldersON", "Shared Folders was turned ON");
                 }
                 else
                 {
-                    LogHelper.LogEvent(CALVITORNamedConstants.SettingsShaerdFoldersOFF, "SettingsShaerdFoldersOFF", "Shared Folders was turned OFF");
+                    LogHelper.LogEvent(CALVITORNamedConstants.SettingsSharedFoldersOFF, "SettingsShaerdFoldersOFF", "Shared Folders was turned OFF");
                 }
 
             }
