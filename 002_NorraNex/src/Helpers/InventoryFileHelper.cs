@@ -230,25 +230,25 @@ namespace NorraNex.Helpers
                     // Values are matched to fields by position: the tag first, then FieldValues in
                     // the same order as FieldList. A FieldValues list longer than FieldList minus
                     // one goes past the end of arrfield and throws.
-                    var cnt1 = 0;
+                    var fieldIndex = 0;
 
-                    var original1 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldOriginalIdentifier;
-                    var orignial2 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldUpdatedIdentifier;
+                    var tagOriginalIdentifier = (Asset.AssetValueFields)arrfield[fieldIndex].AssetFieldOriginalIdentifier;
+                    var tagUpdatedIdentifier = (Asset.AssetValueFields)arrfield[fieldIndex].AssetFieldUpdatedIdentifier;
 
-                    adata.SetOriginalValue(original1, assfile.TagField.Original);
+                    adata.SetOriginalValue(tagOriginalIdentifier, assfile.TagField.Original);
                     // Updated values start as copies of the originals, so an asset with no edits
                     // has matching pairs.
-                    adata.SetUpdatedValue(orignial2, assfile.TagField.Original);
-                    cnt1++;
+                    adata.SetUpdatedValue(tagUpdatedIdentifier, assfile.TagField.Original);
+                    fieldIndex++;
 
                     foreach (var valueFileItem in assfile.FieldValues)
                     {
-                        var original3 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldOriginalIdentifier;
-                        var orignial4 = (Asset.AssetValueFields)arrfield[cnt1].AssetFieldUpdatedIdentifier;
+                        var originalIdentifier = (Asset.AssetValueFields)arrfield[fieldIndex].AssetFieldOriginalIdentifier;
+                        var updatedIdentifier = (Asset.AssetValueFields)arrfield[fieldIndex].AssetFieldUpdatedIdentifier;
 
-                        adata.SetOriginalValue(original3, valueFileItem.Original);
-                        adata.SetUpdatedValue(orignial4, valueFileItem.Original);
-                        cnt1++;
+                        adata.SetOriginalValue(originalIdentifier, valueFileItem.Original);
+                        adata.SetUpdatedValue(updatedIdentifier, valueFileItem.Original);
+                        fieldIndex++;
                     }
 
                     App.DAUtil.SaveAsset(adata);
