@@ -723,13 +723,13 @@ namespace NorraNex.Models.DBEntities
         /// Accepts only Original identifiers. Passing an Updated identifier, for example 2, throws
         /// ArgumentException instead of returning the paired value.
         /// </summary>
-        public string GetOriginalValue(AssetValueFields originalFieldIdenfier)
+        public string GetOriginalValue(AssetValueFields originalFieldIdentifier)
         {
             // Only the default case leaves this unassigned, and that case throws, so this empty
             // string is never returned.
             string result = string.Empty;
 
-            switch (originalFieldIdenfier)
+            switch (originalFieldIdentifier)
             {
                 case AssetValueFields.TagValueOriginal:
                     {
@@ -813,7 +813,7 @@ namespace NorraNex.Models.DBEntities
                     }
                 default:
                     {
-                        throw new ArgumentException(originalFieldIdenfier.ToString());
+                        throw new ArgumentException(originalFieldIdentifier.ToString());
                     }
             }
 
@@ -824,9 +824,9 @@ namespace NorraNex.Models.DBEntities
         /// Accepts only Original identifiers, and any other identifier throws. It returns true on
         /// every path that does not throw, so the return value carries no information.
         /// </summary>
-        public bool SetOriginalValue(AssetValueFields originalFieldIdenfier, string value)
+        public bool SetOriginalValue(AssetValueFields originalFieldIdentifier, string value)
         {
-            switch (originalFieldIdenfier)
+            switch (originalFieldIdentifier)
             {
                 case AssetValueFields.TagValueOriginal:
                     {
@@ -910,7 +910,7 @@ namespace NorraNex.Models.DBEntities
                     }
                 default:
                     {
-                        throw new ArgumentException(originalFieldIdenfier.ToString());
+                        throw new ArgumentException(originalFieldIdentifier.ToString());
                     }
             }
 
