@@ -614,106 +614,105 @@ namespace NorraNex.Models.DBEntities
                 }
 
                 var converted = (AssetValueFields)index;
-                string strValue = value;
 
                 switch (converted)
                 {
                     case AssetValueFields.TagValueOriginal:
-                        TagValueOriginal = strValue;
+                        TagValueOriginal = value;
                         break;
                     case AssetValueFields.TrackingLevel1Original:
-                        TrackingLevel1Original = strValue;
+                        TrackingLevel1Original = value;
                         break;
                     case AssetValueFields.TrackingLevel2Original:
-                        TrackingLevel2Original = strValue;
+                        TrackingLevel2Original = value;
                         break;
                     case AssetValueFields.TrackingLevel3Original:
-                        TrackingLevel3Original = strValue;
+                        TrackingLevel3Original = value;
                         break;
                     case AssetValueFields.Value1Original:
-                        Value1Original = strValue;
+                        Value1Original = value;
                         break;
                     case AssetValueFields.Value2Original:
-                        Value2Original = strValue;
+                        Value2Original = value;
                         break;
                     case AssetValueFields.Value3Original:
-                        Value3Original = strValue;
+                        Value3Original = value;
                         break;
                     case AssetValueFields.Value4Original:
-                        Value4Original = strValue;
+                        Value4Original = value;
                         break;
                     case AssetValueFields.Value5Original:
-                        Value5Original = strValue;
+                        Value5Original = value;
                         break;
                     case AssetValueFields.Value6Original:
-                        Value6Original = strValue;
+                        Value6Original = value;
                         break;
                     case AssetValueFields.Value7Original:
-                        Value7Original = strValue;
+                        Value7Original = value;
                         break;
                     case AssetValueFields.Value8Original:
-                        Value8Original = strValue;
+                        Value8Original = value;
                         break;
                     case AssetValueFields.Value9Original:
-                        Value9Original = strValue;
+                        Value9Original = value;
                         break;
                     case AssetValueFields.Value10Original:
-                        Value10Original = strValue;
+                        Value10Original = value;
                         break;
                     case AssetValueFields.Value11Original:
-                        Value11Original = strValue;
+                        Value11Original = value;
                         break;
                     case AssetValueFields.Value12Original:
-                        Value12Original = strValue;
+                        Value12Original = value;
                         break;
 
                     case AssetValueFields.TagValueUpdated:
-                        TagValueUpdated = strValue;
+                        TagValueUpdated = value;
                         break;
                     case AssetValueFields.TrackingLevel1Updated:
-                        TrackingLevel1Updated = strValue;
+                        TrackingLevel1Updated = value;
                         break;
                     case AssetValueFields.TrackingLevel2Updated:
-                        TrackingLevel2Updated = strValue;
+                        TrackingLevel2Updated = value;
                         break;
                     case AssetValueFields.TrackingLevel3Updated:
-                        TrackingLevel3Updated = strValue;
+                        TrackingLevel3Updated = value;
                         break;
                     case AssetValueFields.Value1Updated:
-                        Value1Updated = strValue;
+                        Value1Updated = value;
                         break;
                     case AssetValueFields.Value2Updated:
-                        Value2Updated = strValue;
+                        Value2Updated = value;
                         break;
                     case AssetValueFields.Value3Updated:
-                        Value3Updated = strValue;
+                        Value3Updated = value;
                         break;
                     case AssetValueFields.Value4Updated:
-                        Value4Updated = strValue;
+                        Value4Updated = value;
                         break;
                     case AssetValueFields.Value5Updated:
-                        Value5Updated = strValue;
+                        Value5Updated = value;
                         break;
                     case AssetValueFields.Value6Updated:
-                        Value6Updated = strValue;
+                        Value6Updated = value;
                         break;
                     case AssetValueFields.Value7Updated:
-                        Value7Updated = strValue;
+                        Value7Updated = value;
                         break;
                     case AssetValueFields.Value8Updated:
-                        Value8Updated = strValue;
+                        Value8Updated = value;
                         break;
                     case AssetValueFields.Value9Updated:
-                        Value9Updated = strValue;
+                        Value9Updated = value;
                         break;
                     case AssetValueFields.Value10Updated:
-                        Value10Updated = strValue;
+                        Value10Updated = value;
                         break;
                     case AssetValueFields.Value11Updated:
-                        Value11Updated = strValue;
+                        Value11Updated = value;
                         break;
                     case AssetValueFields.Value12Updated:
-                        Value12Updated = strValue;
+                        Value12Updated = value;
                         break;
                 }
             }
