@@ -46,10 +46,10 @@ namespace NorraNex.ViewModels
             {
                 // The payload must be a Tuple<string, bool, string> exactly; a payload of any
                 // other type gives null here, the path is not set and no review event is logged.
-                var imagePath = parameters.GetValue<Tuple<string, bool, string>>("Payload");
-                if (imagePath != null)
+                var payload = parameters.GetValue<Tuple<string, bool, string>>("Payload");
+                if (payload != null)
                 {
-                    var picPath = imagePath.Item3;
+                    var picPath = payload.Item3;
                     // An empty path keeps the previous image, but the review is still logged.
                     if (!String.IsNullOrEmpty(picPath))
                     {
