@@ -286,7 +286,7 @@ namespace NorraNex.ViewModels
 
             try
             {
-                var oneDriveInventoryItem = new OneDriveInventoryItem
+                return new OneDriveInventoryItem
                 {
                     Name = splits[0],
                     InventoryType = InventoryType.TranslateShortNameToFullName(splits[1]),
@@ -294,8 +294,6 @@ namespace NorraNex.ViewModels
                     AssetCount = Convert.ToInt32(splits[3]),
                     UploadDateTime = DateTime.ParseExact(splits[4], "yyyy-MM-dd-HH-mm", CultureInfo.InvariantCulture)
                 };
-
-                return oneDriveInventoryItem;
             }
             catch (Exception ex)
             {
