@@ -203,8 +203,7 @@ namespace NorraNex.ViewModels
             // defaults to sounds on.
             if (Application.Current.Properties.ContainsKey(ScannerConstants.PlaySounds))
             {
-                var playSounds = Convert.ToBoolean(Application.Current.Properties[ScannerConstants.PlaySounds]);
-                PlaySounds = playSounds;
+                PlaySounds = Convert.ToBoolean(Application.Current.Properties[ScannerConstants.PlaySounds]);
             }
             else
             {
