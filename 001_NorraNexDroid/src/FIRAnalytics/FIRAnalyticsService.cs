@@ -40,13 +40,13 @@ namespace NorraNex.Droid.FIRAnalytics
                     {
                         // Spaces in names become underscores. For example, "item count" becomes
                         // "item_count".
-                        bundle.PutString(kv.Key.Replace(" ", "_"), kv.Value);
+                        bundle.PutString(kv.Key.Replace(SPACE, SEPARATOR), kv.Value);
                     }
                 }
 
                 // Any exception, including one from a null name, is swallowed, so logging never
                 // reaches the caller.
-                name = name.Replace(" ", "_");
+                name = name.Replace(SPACE, SEPARATOR);
                 Analytics.LogEvent(name, bundle);
             }
             catch (Exception)
@@ -59,7 +59,7 @@ namespace NorraNex.Droid.FIRAnalytics
         {
             // Unlike LogEvent, this method does not catch exceptions, so a null name throws to the
             // caller.
-            name = name.Replace(" ", "_");
+            name = name.Replace(SPACE, SEPARATOR);
             Analytics.SetUserProperty(name, value);
         }
     }
