@@ -89,7 +89,7 @@ namespace NorraNex.Droid.Renderers
             if (Control != null && e.Event.Action == Android.Views.MotionEventActions.Up)
             {
                 // Check if user touched the drop arrow
-                EditText editText = (EditText)Control;
+                EditText editText = Control;
                 // A touch counts as a tap on the arrow when its X in the view lies within the end
                 // drawable's width of the view's right edge. This assumes a left-to-right layout.
                 if (cc.ShowDropdown == true && e.Event.GetX() >= editText.Width - editText.GetCompoundDrawables()[2].Bounds.Width())
