@@ -47,8 +47,7 @@ namespace NorraNex.Droid
 
         private async Task<List<Account>> GetAccounts()
         {
-            List<Account> listAccount = await Task.Run(() => SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName)).ConfigureAwait(false);
-            return listAccount;
+            return await Task.Run(() => SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName)).ConfigureAwait(false);
         }
 
         /// <summary>
