@@ -101,9 +101,7 @@ namespace NorraNex.Droid
 
             // GetExternalFilesDir can return null, for example when external storage is
             // unavailable. That throws here.
-            var directory = app_context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-
-            return directory;
+            return app_context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
         }
 
         /// <summary>
@@ -220,9 +218,7 @@ namespace NorraNex.Droid
                 return -1;
             }
 
-            var length = new FileInfo(temp_file_path).Length;
-
-            return length;
+            return new FileInfo(temp_file_path).Length;
         }
     }
 }
