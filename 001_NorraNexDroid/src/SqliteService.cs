@@ -25,9 +25,8 @@ namespace NorraNex.Droid
             }
 
             // The second argument makes SQLite-net store DateTime values as ticks.
-            var conn = new SQLiteConnection(path, true);
             // Return the database connection 
-            return conn;
+            return new SQLiteConnection(path, true);
         }
     }
 }
