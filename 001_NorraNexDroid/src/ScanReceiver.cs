@@ -40,7 +40,7 @@ namespace NorraNex.Droid {
             // A missing action makes these comparisons throw, because Equals is called on the
             // action itself.
             if (i.Action.Equals(UnitechScanner.RECEIVE_DATA)) {
-                String str = i.GetStringExtra(TEXT_TAG);
+                String barcode = i.GetStringExtra(TEXT_TAG);
                 String action = i.GetStringExtra("scan");
                 //action 09 : lock scan
                 //action 33 : temperature
@@ -48,7 +48,7 @@ namespace NorraNex.Droid {
                 if (scanDataReceived != null) {
                     // Subscribers get the barcode text, which is null when the broadcast has no
                     // "text" extra.
-                    scanDataReceived(this, str);
+                    scanDataReceived(this, barcode);
                 }
             }
             else if (i.Action.Equals(UnitechScanner.START_SCANSERVICE)) {
@@ -63,9 +63,9 @@ namespace NorraNex.Droid {
             }
             else if (i.Action.Equals(UnitechScanner.SCAN2KEY_SETTING)) {
                 // A missing flag is reported as false.
-                bool b = i.GetBooleanExtra(SCAN2KEY_TAG, false);
+                bool scan2Key = i.GetBooleanExtra(SCAN2KEY_TAG, false);
                 if (scanServiceInfoReceived != null) {
-                    scanServiceInfoReceived(this, "Scan2Key is set to " + b.ToString());
+                    scanServiceInfoReceived(this, "Scan2Key is set to " + scan2Key.ToString());
                 }
             }
         }
