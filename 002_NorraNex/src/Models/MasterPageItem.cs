@@ -12,7 +12,7 @@ namespace NorraNex.Models
         /// <summary>
         /// Parameters passed along when navigating to TargetType.
         /// </summary>
-        public NavigationParameters Paramaters { get; set; }
+        public NavigationParameters Parameters { get; set; }
 
         public MasterPageItem()
         {

@@ -60,12 +60,12 @@ namespace NorraNex.Views
                 }
                 else
                 {
-                    // Builds a route such as "Navigation/SettingsPage"; Paramaters is appended
+                    // Builds a route such as "Navigation/SettingsPage"; Parameters is appended
                     // verbatim, so it must carry its own "?" or "/".
                     var navMenu = "Navigation/" + item.TargetType.Name;
-                    if (item.Paramaters!=null)
+                    if (item.Parameters!=null)
                     {
-                        (BindingContext as ViewModels.MainPageViewModel).NavigateCommand.Execute(navMenu + item.Paramaters);
+                        (BindingContext as ViewModels.MainPageViewModel).NavigateCommand.Execute(navMenu + item.Parameters);
                     }
                     else
                     {
