@@ -54,15 +54,15 @@ namespace NorraNex.Helpers
 
             try
             {
-                DriveItem driverroot = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.Root.Request().GetAsync();
+                DriveItem driveRoot = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.Root.Request().GetAsync();
 
-                if (driverroot != null)
+                if (driveRoot != null)
                 {
                     dataFile = new OneDriveFileItem
                     {
-                        Id = driverroot.Id,
-                        FileName = driverroot.Name == null ? "" : driverroot.Name,
-                        Description = driverroot.CreatedDateTime.ToString(),
+                        Id = driveRoot.Id,
+                        FileName = driveRoot.Name == null ? "" : driveRoot.Name,
+                        Description = driveRoot.CreatedDateTime.ToString(),
                         IsFolder = true
                     };
                 }
@@ -433,16 +433,16 @@ namespace NorraNex.Helpers
         {
             try
             {
-                DriveItem driverItem = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.Items[id].ItemWithPath(subFolderName).Request().GetAsync();
-                if (driverItem != null)
+                DriveItem driveItem = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.Items[id].ItemWithPath(subFolderName).Request().GetAsync();
+                if (driveItem != null)
                 {
                     return new OneDriveFileItem
                     {
-                        Id = driverItem.Id,
-                        FileName = driverItem.Name,
-                        Description = Convert.ToString(driverItem.CreatedDateTime),
-                        IsFolder = driverItem.Folder != null,
-                        ParentId = driverItem?.ParentReference?.Id
+                        Id = driveItem.Id,
+                        FileName = driveItem.Name,
+                        Description = Convert.ToString(driveItem.CreatedDateTime),
+                        IsFolder = driveItem.Folder != null,
+                        ParentId = driveItem?.ParentReference?.Id
                     };
                 }
             }
@@ -474,16 +474,16 @@ namespace NorraNex.Helpers
                     {
                     }
                 };
-                DriveItem driverItem = await graphClient.Me.Drive.Items[id].Children.Request().AddAsync(newFolder);
+                DriveItem driveItem = await graphClient.Me.Drive.Items[id].Children.Request().AddAsync(newFolder);
                 OneDriveFileItem item = new OneDriveFileItem
                 {
-                    Id = driverItem.Id,
-                    FileName = driverItem.Name,
-                    Description = Convert.ToString(driverItem.CreatedDateTime),
-                    IsFolder = driverItem.Folder != null,
-                    ParentId = driverItem?.ParentReference?.Id
+                    Id = driveItem.Id,
+                    FileName = driveItem.Name,
+                    Description = Convert.ToString(driveItem.CreatedDateTime),
+                    IsFolder = driveItem.Folder != null,
+                    ParentId = driveItem?.ParentReference?.Id
                 };
-                if (driverItem != null)
+                if (driveItem != null)
                 {
                     return item;
                 }
@@ -765,16 +765,16 @@ namespace NorraNex.Helpers
         {
             try
             {
-                DriveItem driverItem = await AuthenticationHelper.GetAuthenticatedClient().Drives[parentDriveId].Items[id].ItemWithPath(subFolderName).Request().GetAsync();
-                if (driverItem != null)
+                DriveItem driveItem = await AuthenticationHelper.GetAuthenticatedClient().Drives[parentDriveId].Items[id].ItemWithPath(subFolderName).Request().GetAsync();
+                if (driveItem != null)
                 {
                     return new OneDriveFileItem
                     {
-                        Id = driverItem.Id,
-                        FileName = driverItem.Name,
-                        Description = Convert.ToString(driverItem.CreatedDateTime),
-                        IsFolder = driverItem.Folder != null,
-                        ParentId = driverItem?.ParentReference?.Id,
+                        Id = driveItem.Id,
+                        FileName = driveItem.Name,
+                        Description = Convert.ToString(driveItem.CreatedDateTime),
+                        IsFolder = driveItem.Folder != null,
+                        ParentId = driveItem?.ParentReference?.Id,
                         IsSharedWithMe = true,
                         DriveId = parentDriveId
                     };
@@ -808,18 +808,18 @@ namespace NorraNex.Helpers
                     {
                     }
                 };
-                DriveItem driverItem = await graphClient.Drives[parentDriveId].Items[id].Children.Request().AddAsync(newFolder);
+                DriveItem driveItem = await graphClient.Drives[parentDriveId].Items[id].Children.Request().AddAsync(newFolder);
                 OneDriveFileItem item = new OneDriveFileItem
                 {
-                    Id = driverItem.Id,
-                    FileName = driverItem.Name,
-                    Description = Convert.ToString(driverItem.CreatedDateTime),
-                    IsFolder = driverItem.Folder != null,
-                    ParentId = driverItem?.ParentReference?.Id,
+                    Id = driveItem.Id,
+                    FileName = driveItem.Name,
+                    Description = Convert.ToString(driveItem.CreatedDateTime),
+                    IsFolder = driveItem.Folder != null,
+                    ParentId = driveItem?.ParentReference?.Id,
                     IsSharedWithMe = true,
                     DriveId = parentDriveId
                 };
-                if (driverItem != null)
+                if (driveItem != null)
                 {
                     return item;
                 }
