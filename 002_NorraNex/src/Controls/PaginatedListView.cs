@@ -49,10 +49,10 @@ namespace NorraNex.Controls
                 Padding = new Thickness(0, 5, 0, 5)
             };
 
-            this.ItemAppearing += InfiniteListView_ItemAppearing;
+            this.ItemAppearing += PaginatedListView_ItemAppearing;
         }
 
-        void InfiniteListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        void PaginatedListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             // Only IList sources are checked, so other enumerables never trigger loading.
             var items = this.ItemsSource as IList;
