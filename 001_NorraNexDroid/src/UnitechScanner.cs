@@ -29,8 +29,7 @@ namespace NorraNex.Droid
         public void StartScanService()
         {
             Android.Content.Intent openService = new Android.Content.Intent();
-            // This cast throws if ActivityContext is not an Activity.
-            var activity = (Android.App.Activity)MainApplication.ActivityContext;
+            var activity = MainApplication.ActivityContext;
             openService.SetAction(START_SCANSERVICE);
             openService.PutExtra("close", true);
             activity.SendBroadcast(openService);
@@ -39,7 +38,7 @@ namespace NorraNex.Droid
         public void CloseScanService()
         {
             Android.Content.Intent closeService = new Android.Content.Intent();
-            var activity = (Android.App.Activity)MainApplication.ActivityContext;
+            var activity = MainApplication.ActivityContext;
             closeService.SetAction(CLOSE_SCANSERVICE);
             // The close action carries the same "close" extra, set to true.
             closeService.PutExtra("close", true);
