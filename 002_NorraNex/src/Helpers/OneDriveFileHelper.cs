@@ -530,11 +530,11 @@ namespace NorraNex.Helpers
             List<string> owners = new List<string>();
             try
             {
-                IDriveSharedWithMeCollectionPage sharedDriverItems = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.SharedWithMe().Request().GetAsync();
+                IDriveSharedWithMeCollectionPage sharedDriveItems = await AuthenticationHelper.GetAuthenticatedClient().Me.Drive.SharedWithMe().Request().GetAsync();
                 // Graph returns the shared items a page at a time; each next page is read in turn.
-                while (sharedDriverItems != null)
+                while (sharedDriveItems != null)
                 {
-                    foreach (DriveItem folder in sharedDriverItems)
+                    foreach (DriveItem folder in sharedDriveItems)
                     {
                         if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
                         {
@@ -553,7 +553,7 @@ namespace NorraNex.Helpers
                             }
                         }
                     }
-                    sharedDriverItems = sharedDriverItems.NextPageRequest == null ? null : await sharedDriverItems.NextPageRequest.GetAsync();
+                    sharedDriveItems = sharedDriveItems.NextPageRequest == null ? null : await sharedDriveItems.NextPageRequest.GetAsync();
                 }
             }
             catch (Exception)
@@ -610,11 +610,11 @@ namespace NorraNex.Helpers
             GraphServiceClient graphClient = AuthenticationHelper.GetAuthenticatedClient();
             try
             {
-                IDriveSharedWithMeCollectionPage sharedDriverItems = await graphClient.Me.Drive.SharedWithMe().Request().GetAsync();
+                IDriveSharedWithMeCollectionPage sharedDriveItems = await graphClient.Me.Drive.SharedWithMe().Request().GetAsync();
                 // Graph returns the shared items a page at a time; each next page is read in turn.
-                while (sharedDriverItems != null)
+                while (sharedDriveItems != null)
                 {
-                    foreach (DriveItem folder in sharedDriverItems)
+                    foreach (DriveItem folder in sharedDriveItems)
                     {
                         if (folder.RemoteItem != null && string.Compare(folder.RemoteItem.Name, folderName, StringComparison.OrdinalIgnoreCase) == 0)
                         {
@@ -661,7 +661,7 @@ namespace NorraNex.Helpers
                             }
                         }
                     }
-                    sharedDriverItems = sharedDriverItems.NextPageRequest == null ? null : await sharedDriverItems.NextPageRequest.GetAsync();
+                    sharedDriveItems = sharedDriveItems.NextPageRequest == null ? null : await sharedDriveItems.NextPageRequest.GetAsync();
                 }
 
             }
